@@ -1,0 +1,14 @@
+namespace LanraRio
+{
+    /// <summary>
+    /// Each value names one kind of folder used for storage.
+    /// </summary>
+    internal enum FolderType
+    {
+        LogHeader,
+        LogData,
+        LanraRioExternal,
+        Messages,
+        Recipients
+    }
+}

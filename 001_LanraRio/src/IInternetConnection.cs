@@ -1,0 +1,8 @@
+namespace LanraRio
+{
+	public interface IInternetConnection
+	{
+		// Test if the internet connection is available
+		bool IsAvailable ();
+	}
+}

@@ -1,0 +1,9 @@
+namespace CyraNor
+{
+	public   enum AfrUnitType
+	{
+		Lambda	= 0,
+		AFR	= 1,
+	}
+
+}

@@ -1,0 +1,9 @@
+namespace CyraNor
+{
+	public   enum DecimalSeparatorType
+	{
+		Comma	= 0,
+		Dot	= 1,
+	}
+
+}

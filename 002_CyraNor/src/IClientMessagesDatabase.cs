@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+namespace CyraNor
+{
+	public  interface IClientMessagesDatabase
+	{
+		List<Message> GetMessages(string username);
+		void SaveMessage(Message messages, string username);
+		void DeleteMessage(Message messages, string username);
+		void MarkAsSent(List<Message> messages, string username);
+		void SaveMessages(List<Message> messages, string username);
+		List<Recipient> GetRecipients();
+		void SaveRecipient(Recipient  recipient);
+	}
+}

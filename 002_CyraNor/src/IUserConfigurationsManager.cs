@@ -1,0 +1,7 @@
+namespace CyraNor
+{
+	public  interface IUserConfigurationsManager
+	{
+		UserConfiguration  GetUserConfiguration(string userName);
+	}
+}

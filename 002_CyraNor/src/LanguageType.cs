@@ -1,0 +1,8 @@
+namespace CyraNor
+{
+	public   enum LanguageType
+	{
+		English	= 0,
+	}
+
+}

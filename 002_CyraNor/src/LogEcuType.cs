@@ -1,0 +1,8 @@
+namespace CyraNor
+{
+    public enum LogEcuType
+    {
+        Siemens,
+        Bosch
+    }
+}

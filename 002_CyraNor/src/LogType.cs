@@ -1,0 +1,9 @@
+namespace CyraNor
+{
+    public enum LogType
+    {
+        Engine,
+        CAN,
+        AllCAN
+    }
+}

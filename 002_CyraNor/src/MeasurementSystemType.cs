@@ -1,0 +1,8 @@
+namespace CyraNor
+{
+    public enum MeasurementSystemType
+    {
+        Metric,
+        US
+    }
+}

@@ -1,0 +1,9 @@
+namespace CyraNor
+{
+    public enum MessageStatus
+    {
+        ToSend,
+        Sent,
+        Received
+    }
+}

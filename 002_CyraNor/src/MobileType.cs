@@ -1,0 +1,9 @@
+namespace CyraNor
+{
+    public enum MobileType
+    {
+        Unknown,
+        Android,
+        IOS
+    }
+}

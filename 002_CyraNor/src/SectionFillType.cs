@@ -1,0 +1,8 @@
+namespace CyraNor
+{
+    enum SectionFillType
+    {
+        Const,
+        Gradient
+    }
+}

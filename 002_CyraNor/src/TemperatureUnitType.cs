@@ -1,0 +1,8 @@
+namespace CyraNor
+{
+    public enum TemperatureUnitType
+    {
+        C,
+        F
+    }
+}

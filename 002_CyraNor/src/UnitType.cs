@@ -1,0 +1,9 @@
+namespace CyraNor
+{
+    public enum UnitType
+    {
+        Afr,
+        Pressure,
+        Temperature
+    }
+}

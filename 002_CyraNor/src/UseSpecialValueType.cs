@@ -1,0 +1,10 @@
+namespace CyraNor
+{
+    public enum UseSpecialValueType
+    {
+        No,
+        EqualsTrigger,
+        GreaterThanTrigger,
+        LessThanTrigger
+    }
+}
