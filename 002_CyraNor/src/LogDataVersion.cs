@@ -109,7 +109,7 @@ namespace CyraNor
                 case LogDataVersionType.StatusBytesFormat_6tp:
                 case LogDataVersionType.StatusBytesFormat_7:
                 case LogDataVersionType.StatusBytesFormat_8:
-                case LogDataVersionType.StatusBytesFormat_9: return logSpeed == LogSpeedType.Slow ? (float)0.1 : (float)0.050;
+                case LogDataVersionType.StatusBytesFormat_9: return logSpeed == LogSpeedType.Normal ? (float)0.1 : (float)0.050;
                 default: throw new Exception("GetTimeFrequency unhandled LogDataVersionType " + type.ToString());
             }
         }

@@ -230,10 +230,10 @@ namespace CyraNor
                     byteDataIndex += 2;
                     break;
                 case StatusValueType.Afr:
-                    // From r9v2 onward the raw value goes through the CJ125 calculator; older logs
-                    // use the user's linear calibration, divided by 14.7 to turn the air-fuel
-                    // ratio into lambda.
-                    if (DataVersionType >= LogDataVersionType.r9v2)
+                    // From StatusBytesFormat_10 onward the raw value goes through the CJ125
+                    // calculator; older logs use the user's linear calibration, divided by 14.7 to
+                    // turn the air-fuel ratio into lambda.
+                    if (DataVersionType >= LogDataVersionType.StatusBytesFormat_10)
                     {
                         short dataValue = BitConverter.ToInt16(byteData, byteDataIndex);
                         statusValue.BaseValue = cj125Calculator.CalculateLambda(dataValue);
@@ -263,7 +263,7 @@ namespace CyraNor
                     byteDataIndex += 2;
                     break;
                 case StatusValueType.Egt:
-                    if (DataVersionType >= LogDataVersionType.r9v2)
+                    if (DataVersionType >= LogDataVersionType.StatusBytesFormat_10)
                     {
                         short dataValue = BitConverter.ToInt16(byteData, byteDataIndex);
                         statusValue.BaseValue = cj125Calculator.CalculateTemperature(dataValue);
