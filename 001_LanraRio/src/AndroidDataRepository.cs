@@ -104,9 +104,9 @@ namespace LanraRio
 			// Stored ints are cast straight back to the enums, so renumbering an enum changes the
 			// meaning of saved settings.
 			configuration.AfrUnitType = (AfrUnitType)sharedPreferences.GetInt (configuration.AfrUnitTypeId, (int)AfrUnitType.Lambda);
-			configuration.PressureUnitType = (PressureUnitType) sharedPreferences.GetInt (configuration.PressureUnitTypeId, (int)PressureUnitType.Kpa);
-			configuration.TemperatureUnitType = (TemperatureUnitType) sharedPreferences.GetInt (configuration.TemperatureUnitTypeId, (int)TemperatureUnitType.Celsius);
-			configuration.DecimalSeparatorType = (DecimalSeparatorType) sharedPreferences.GetInt (configuration.DecimalSeparatorTypeId, (int)DecimalSeparatorType.Period);
+			configuration.PressureUnitType = (PressureUnitType) sharedPreferences.GetInt (configuration.PressureUnitTypeId, (int)PressureUnitType.kPa);
+			configuration.TemperatureUnitType = (TemperatureUnitType) sharedPreferences.GetInt (configuration.TemperatureUnitTypeId, (int)TemperatureUnitType.C);
+			configuration.DecimalSeparatorType = (DecimalSeparatorType) sharedPreferences.GetInt (configuration.DecimalSeparatorTypeId, (int)DecimalSeparatorType.Dot);
 			// Missing calibration keys keep whatever A and B the calibration object already holds.
 			configuration.LambdaCalibration.A = sharedPreferences.GetFloat (configuration.LambdaCalibrationAId, configuration.LambdaCalibration.A);
 			configuration.LambdaCalibration.B = sharedPreferences.GetFloat (configuration.LambdaCalibrationBId, configuration.LambdaCalibration.B);

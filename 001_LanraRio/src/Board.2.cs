@@ -33,4 +33,79 @@ namespace LanraRio
         AllCAN250,
         AllCAN500
     }
+
+    /// <summary>
+    /// Answers of the board's commands: it answers 0 for success.
+    /// </summary>
+    internal enum StartLogResult
+    {
+        Success,
+        Failure
+    }
+
+    internal enum StopLogResult
+    {
+        Success,
+        Failure
+    }
+
+    internal enum DeleteLogResult
+    {
+        Success,
+        Failure
+    }
+
+    internal enum LogTransferInitializeResult
+    {
+        Success,
+        Failure
+    }
+
+    internal enum ClearDTCResult
+    {
+        Success,
+        Failure
+    }
+
+    internal enum DealerModeResult
+    {
+        Success,
+        Failure
+    }
+
+    internal enum KeepClearedDTCResult
+    {
+        Success,
+        Failure
+    }
+
+    internal enum ChangeScanSpeedResult
+    {
+        Success,
+        Failure
+    }
+
+    internal enum JetNozzleTiltResult
+    {
+        Success,
+        Failure
+    }
+
+    internal enum PIDAvailabilityResult
+    {
+        Success,
+        Failure
+    }
+
+    internal enum InitializeProgramUpdateTransferResult
+    {
+        Success,
+        Failure
+    }
+
+    internal enum ProgramUpdateTransferResult
+    {
+        Success,
+        Failure
+    }
 }

@@ -463,9 +463,9 @@ namespace LanraRio
                 nextVarIndex++;
                 bool using500EngineEcu = BitConverter.ToBoolean(answer, nextVarIndex);
                 if(using500EngineEcu)
-                    EcuType = LogEcuType.Ecu500Engine;
+                    EcuType = LogEcuType.Bosch;
                 else
-                    EcuType = LogEcuType.Ecu250Engine;
+                    EcuType = LogEcuType.Siemens;
                 nextVarIndex++;
                 // dealerMode, keepClearedDTC and fastScanSpeed are written to the fields, not the
                 // properties. Reading the status therefore never raises DealerModeChanged,
@@ -669,10 +669,10 @@ namespace LanraRio
                 // A locally known Logger role connects at once. Otherwise the server is asked, and
                 // the callback decides.
                 if(userManager.IsUserSignedInElseRequire())
-                    if(userManager.UserIsInRole(RoleName.Logger))
+                    if(userManager.UserIsInRole(RoleName.Authorized))
                         ConnectVerifyRoleWithServerCallback(true, false);
                     else
-                        userManager.VerifyRoleWithServer(RoleName.Logger, ConnectVerifyRoleWithServerCallback);
+                        userManager.VerifyRoleWithServer(RoleName.Authorized, ConnectVerifyRoleWithServerCallback);
             }
             else if(!isConnectedWithEcu)
                 AskForEngineStatus();
@@ -817,37 +817,37 @@ namespace LanraRio
                     case BoardLogType.EngineValues250:
                         log.Type = LogType.Engine;
                         log.DataVersionType = BoardProgram.EngineLogDataVersionType;
-                        log.EcuType = LogEcuType.Ecu250Engine;
+                        log.EcuType = LogEcuType.Siemens;
                         break;
 
                     case BoardLogType.EngineValues500:
                         log.Type = LogType.Engine;
                         log.DataVersionType = BoardProgram.EngineLogDataVersionType;
-                        log.EcuType = LogEcuType.Ecu500Engine;
+                        log.EcuType = LogEcuType.Bosch;
                         break;
 
                     case BoardLogType.AllCAN250:
-                        log.Type = LogType.CANAll;
-                        log.DataVersionType = LogDataVersionType.Unknow;
-                        log.EcuType = LogEcuType.Ecu250Engine;
+                        log.Type = LogType.AllCAN;
+                        log.DataVersionType = LogDataVersionType.CANbytes;
+                        log.EcuType = LogEcuType.Siemens;
                         break;
 
                     case BoardLogType.AllCAN500:
-                        log.Type = LogType.CANAll;
-                        log.DataVersionType = LogDataVersionType.Unknow;
-                        log.EcuType = LogEcuType.Ecu500Engine;
+                        log.Type = LogType.AllCAN;
+                        log.DataVersionType = LogDataVersionType.CANbytes;
+                        log.EcuType = LogEcuType.Bosch;
                         break;
 
                     case BoardLogType.CANMessages250:
-                        log.Type = LogType.CANMessages;
-                        log.DataVersionType = LogDataVersionType.Unknow;
-                        log.EcuType = LogEcuType.Ecu250Engine;
+                        log.Type = LogType.CAN;
+                        log.DataVersionType = LogDataVersionType.CANbytes;
+                        log.EcuType = LogEcuType.Siemens;
                         break;
 
                     case BoardLogType.CANMessages500:
-                        log.Type = LogType.CANMessages;
-                        log.DataVersionType = LogDataVersionType.Unknow;
-                        log.EcuType = LogEcuType.Ecu500Engine;
+                        log.Type = LogType.CAN;
+                        log.DataVersionType = LogDataVersionType.CANbytes;
+                        log.EcuType = LogEcuType.Bosch;
                         break;
                 }
 

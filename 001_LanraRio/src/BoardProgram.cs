@@ -10,16 +10,18 @@ namespace LanraRio
 		{
 			Number = new ProgramNumber(0, 84);
 			BoardStatusValuesLength = 36;
-			EngineLogDataVersionType = CyraNor.LogDataVersionType.ByEngineStatusValues;
+			EngineLogDataVersionType = CyraNor.LogDataVersionType.StatusBytesFormat_9;
 			NormalScanSpeedValuesPerSecond = 10;
 			FastScanSpeedValuesPerSecond = 20;
 			LogHeaderSize = 42;
 			LogValuesCountTransferPacketSize = 2000;
 			ProgramUpdateTransferPacketSize = 3000;
+			SetJetNozzleTiltLetter = (byte)'J';
+			EndLetter = (byte)'#';
 			
 			// Lengths come from the shared packet size table, so they follow its data version
 			// definitions.
-			MessageCANLength = CyraNor.LogDataVersion.GetValuePacketSize(CyraNor.LogDataVersionType.ByInfoViewStatusValues);
+			MessageCANLength = CyraNor.LogDataVersion.GetValuePacketSize(CyraNor.LogDataVersionType.CANbytes);
 			EngineStatusValuesAndEngineLogValueLength = CyraNor.LogDataVersion.GetValuePacketSize(EngineLogDataVersionType);
 		}
 		
@@ -50,5 +52,7 @@ namespace LanraRio
 		public static int NormalScanSpeedValuesPerSecond { get; private set; }
 		public static int FastScanSpeedValuesPerSecond { get; private set; }
 		public static int ProgramUpdateTransferPacketSize { get; private set; }
+		public static byte SetJetNozzleTiltLetter { get; private set; }
+		public static byte EndLetter { get; private set; }
 	}
 }

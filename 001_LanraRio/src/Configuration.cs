@@ -61,12 +61,12 @@ namespace LanraRio
 		{
 			// Values other than the two known units are left unchanged but still saved and
 			// reported as changed.
-			if ((int)AfrUnitType == (int)AfrUnitType.Afr)
+			if ((int)AfrUnitType == (int)AfrUnitType.AFR)
 			{
 				AfrUnitType = AfrUnitType.Lambda;
 			} else if ((int)AfrUnitType == (int)AfrUnitType.Lambda)
 			{
-				AfrUnitType = AfrUnitType.Afr;
+				AfrUnitType = AfrUnitType.AFR;
 			}
 			
 			Save ();
@@ -79,12 +79,12 @@ namespace LanraRio
 		
 		public void ChangePressureUnitType ()
 		{
-			if ((int)PressureUnitType == (int)PressureUnitType.Kpa)
+			if ((int)PressureUnitType == (int)PressureUnitType.kPa)
 			{
-				PressureUnitType = PressureUnitType.Mmhg;
-			} else if ((int)PressureUnitType == (int)PressureUnitType.Mmhg)
+				PressureUnitType = PressureUnitType.psi;
+			} else if ((int)PressureUnitType == (int)PressureUnitType.psi)
 			{
-				PressureUnitType = PressureUnitType.Kpa;
+				PressureUnitType = PressureUnitType.kPa;
 			}
 			
 			Save ();
@@ -97,12 +97,12 @@ namespace LanraRio
 		
 		public void ChangeTemperatureUnitType ()
 		{
-			if ((int)TemperatureUnitType == (int)TemperatureUnitType.Celsius)
+			if ((int)TemperatureUnitType == (int)TemperatureUnitType.C)
 			{
-				TemperatureUnitType = TemperatureUnitType.Fahrenheit;
-			} else if ((int)TemperatureUnitType == (int)TemperatureUnitType.Fahrenheit)
+				TemperatureUnitType = TemperatureUnitType.F;
+			} else if ((int)TemperatureUnitType == (int)TemperatureUnitType.F)
 			{
-				TemperatureUnitType = TemperatureUnitType.Celsius;
+				TemperatureUnitType = TemperatureUnitType.C;
 			}
 			
 			Save ();
@@ -115,12 +115,12 @@ namespace LanraRio
 		
 		public void ChangeDecimalSeparatorType ()
 		{
-			if ((int)DecimalSeparatorType == (int)DecimalSeparatorType.Period)
+			if ((int)DecimalSeparatorType == (int)DecimalSeparatorType.Dot)
 			{
 				DecimalSeparatorType = DecimalSeparatorType.Comma;
 			} else if ((int)DecimalSeparatorType == (int)DecimalSeparatorType.Comma)
 			{
-				DecimalSeparatorType = DecimalSeparatorType.Period;
+				DecimalSeparatorType = DecimalSeparatorType.Dot;
 			}
 			
 			Save ();

@@ -8,6 +8,7 @@ using Android.Util;
 using Android.Views;
 using Android.Graphics;
 using Android.OS;
+using Android.Runtime;
 
 namespace LanraRio
 {
@@ -116,7 +117,7 @@ namespace LanraRio
 			paint.Dither 				= true;
 			paint.FilterBitmap 			= true;
 			gauge 						= BitmapFactory.DecodeResource(Context.Resources, gaugeBitmapResourceId);
-			hand 						= BitmapFactory.DecodeResource(Context.Resources, Resource.Drawable.TachometerHand);
+			hand 						= BitmapFactory.DecodeResource(Context.Resources, Resource.Drawable.hand);
 			var displayMetrics = new DisplayMetrics();
 			var windowManager = Context.GetSystemService("window").JavaCast<IWindowManager>();
 			windowManager.DefaultDisplay.GetMetrics(displayMetrics);
@@ -144,10 +145,10 @@ namespace LanraRio
 			{
 				minimumValue 				= options.GetInt(Resource.Styleable.TermometerView_minValue, 0);
 				maximumValue 				= options.GetInt(Resource.Styleable.TermometerView_maxValue, 20);
-				gaugeBitmapResourceId 		= options.GetResourceId(Resource.Styleable.TermometerView_gaugeBackgroundBitmapId, Resource.Drawable.TermometerGauge);
+				gaugeBitmapResourceId 		= options.GetResourceId(Resource.Styleable.TermometerView_backgroundBitmap, Resource.Drawable.rpm);
 				ValueScale 					= options.GetInt(Resource.Styleable.TermometerView_valueScale, 0);
-				maxVelocity 				= options.GetFloat(Resource.Styleable.TermometerView_gaugeMaxHandVelocity, 5.0f);
-				accelerationFactor 			= options.GetFloat(Resource.Styleable.TermometerView_gaugeMaxHandVelocity, 0.1f);
+				maxVelocity 				= options.GetFloat(Resource.Styleable.TermometerView_maxVelocity, 5.0f);
+				accelerationFactor 			= options.GetFloat(Resource.Styleable.TermometerView_accelerationFactor, 0.1f);
 			}
 			finally
 			{

@@ -55,8 +55,9 @@ namespace LanraRio
 				serializedLogHeader += Type.ToString() + Environment.NewLine;
 				serializedLogHeader += DataVersionType.ToString() + Environment.NewLine;
 				serializedLogHeader += UploadedToServer.ToString() + Environment.NewLine;
-				// Notes come last because they may contain line breaks.
-				serializedLogHeader += Notes + Environment.NewLine;
+				// Notes come last because they may contain line breaks; no line break follows them,
+				// so reading the header back gives the same notes.
+				serializedLogHeader += Notes;
 				return serializedLogHeader;
 			}
 		}

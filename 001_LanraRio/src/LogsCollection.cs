@@ -160,9 +160,9 @@ namespace LanraRio
 			testLog.SerialNumber = "test1234";
 			testLog.ValuePacketsCount = 3600;
 			testLog.Ticks = DateTime.Now.AddMinutes(-10).Ticks;
-			testLog.EcuType = CyraNor.LogEcuType.Pem;
-			testLog.SpeedType = CyraNor.LogSpeedType.NormalScan;
-			testLog.DataVersionType = CyraNor.LogDataVersionType.ByBoardStatusValues;
+			testLog.EcuType = CyraNor.LogEcuType.Siemens;
+			testLog.SpeedType = CyraNor.LogSpeedType.Normal;
+			testLog.DataVersionType = CyraNor.LogDataVersionType.StatusBytesFormat_9;
 	
 			logs.Add(testLog);
 			

@@ -36,7 +36,9 @@ namespace LanraRio
         {
             if (webService == null)
             {
-                webService = new WebService();
+                // LANRARIO_SERVER_URL, when given, points the app at another server.
+                string url = Environment.GetEnvironmentVariable("LANRARIO_SERVER_URL");
+                webService = url == null ? new WebService() : new WebService(url);
             }
         }
 

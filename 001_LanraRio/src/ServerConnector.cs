@@ -164,14 +164,14 @@ namespace LanraRio {
         private RemoteDevice CreateRemoteDevice() {
             RemoteDevice remoteDevice = new RemoteDevice {
                 UserName = userManager.User.UserName,
-                State = new DeviceState {
+                State = new LanraRioServerService.DeviceState {
                     KeepClearedDTCOn = board.KeepClearedDTC,
                 },
                 OnlineLogTurnedOn = onlineLogManager.TurnedOn,
                 OnlineLocationTurnedOn = onlineLocationInquirer.TurnedOn
             };
             if(remoteDevice.OnlineLogTurnedOn) {
-                remoteDevice.OnlineLog = new OnlineLog {
+                remoteDevice.OnlineLog = new LanraRioServerService.OnlineLog {
                     EcuTypeKey = (int)board.EcuType,
                     DataVersionTypeKey = (int)BoardProgram.EngineLogDataVersionType,
                     Data = engineStatusInquirer.GetEngineValuesAnswer()

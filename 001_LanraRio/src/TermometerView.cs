@@ -5,6 +5,7 @@ using Android.Util;
 using Android.Views;
 using Android.Graphics;
 using Android.OS;
+using Android.Runtime;
 
 namespace LanraRio
 {
@@ -73,8 +74,8 @@ namespace LanraRio
 				// Defaults are -10 and 120 when the layout sets no range.
 				MinimumValue 				= options.GetInt(Resource.Styleable.TermometerView_minValue, -10);
 				MaximumValue 				= options.GetInt(Resource.Styleable.TermometerView_maxValue, 120);
-				backgroundBitmapResourceId 	= options.GetResourceId(Resource.Styleable.TermometerView_gaugeBackgroundBitmapId, Resource.Drawable.TermometerGauge);
-				indicatorBitmapResourceId 	= options.GetResourceId(Resource.Styleable.TermometerView_handBitmapId, Resource.Drawable.TemperatureIndicator);
+				backgroundBitmapResourceId 	= options.GetResourceId(Resource.Styleable.TermometerView_backgroundBitmap, Resource.Drawable.temp_engine);
+				indicatorBitmapResourceId 	= options.GetResourceId(Resource.Styleable.TermometerView_indicatorBitmap, Resource.Drawable.temp_progress);
 			}
 			finally
 			{

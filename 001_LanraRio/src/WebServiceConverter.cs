@@ -18,9 +18,9 @@ namespace LanraRio
 		/// Only these four settings go to the server. Any other Configuration member stays on the
 		/// device.
 		/// </summary>
-		public static UserConfiguration Convert(LanraRio.Configuration configuration)
+		public static LanraRioServerService.UserConfiguration Convert(LanraRio.Configuration configuration)
 		{
-			return new UserConfiguration
+			return new LanraRioServerService.UserConfiguration
 			{
                 UserName = configuration.UserName,
                 ChatNotificationsTurnedOn = configuration.ChatNotificationsTurnedOn,
@@ -148,8 +148,8 @@ namespace LanraRio
         {
             return new CyraNor.OnlineLog
             {
-                EcuType = onlineLog.EcuType,
-                DataVersion = onlineLog.DataVersion,
+                EcuType = (CyraNor.LogEcuType)onlineLog.EcuType,
+                DataVersion = (CyraNor.LogDataVersionType)onlineLog.DataVersion,
                 Data = onlineLog.Data
             };
         }
