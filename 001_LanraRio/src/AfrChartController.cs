@@ -24,24 +24,26 @@ namespace LanraRio
 				// A new configuration fixes the AFR unit for this chart no matter what the user
 				// has set.
 				Configuration configuration = new Configuration();
-				configuration.AfrUnitType = AfrUnitType.AfrTypeL;
+				configuration.AfrUnitType = AfrUnitType.Lambda;
 				converter.UserConfiguration = configuration;
 				converter.StatusValues.SetUserConfiguration(configuration);
 				
 				int i = 0;
+				view.BeginAddingPoints();
 				while (converter.ConvertSingleLine ()) {
 					// Only every 10th converted line is plotted, so 1280 lines fill the 128-sample
 					// chart once.
 					if (i % 10 == 0) {
 						float afr = converter.StatusValues[StatusValueType.Afr].Value;												
 						// RPM is divided by 1000 so it is plotted in thousands, on a scale near
-						// the AFR and TPS values.
-						float rpm = converter.StatusValues[StatusValueType.RPM].Value / 1000;
-						float tps = converter.StatusValues[StatusValueType.TPS].Value;
-						view.AddPoint(afr, rpm, tps);
+						// the AFR values.
+						float rpm = converter.StatusValues[StatusValueType.Rpm].Value / 1000;
+						float time = converter.StatusValues[StatusValueType.Timestamp].Value;
+						view.AddPoint(afr, rpm, time);
 					}
 					i++;
 				}				
+				view.FinishAddingPoints();
 			}
 		}
 }

@@ -23,7 +23,7 @@ namespace LanraRio
         private const string TransferProgramUpdateProgressMessage = "ViewBoardTransferProgramUpdateProgressMessage";
         private const string ChangeDealerModeError = "ViewBoardChangeDealerModeError";
         private const string InDealerModeError = "ViewBoardInDealerModeError";
-        private const string ChangeKeepClearedDTCError = "";
+        private const string ChangeKeepClearedDTCError = "ViewBoardChangeKeepClearedDTCError";
         private const string FixUpdateNotRequired = "ViewBoardFixUpdateNotRequired";
         private const string ChangeJetNozzleTiltError = "ViewBoardChangeJetNozzleTiltError";
         private const string ChangePIDAvailabilityError = "ViewBoardChangePIDAvailabilityError";

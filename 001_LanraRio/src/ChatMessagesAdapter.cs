@@ -48,7 +48,7 @@ namespace LanraRio
 
             // The style shows delivery state: italic with a marker while sending, normal once
             // sent, bold for received. Any other status keeps the layout's default style.
-            if (message.Status == MessageStatus.Sending)
+            if (message.Status == MessageStatus.ToSend)
             {
                 content.SetTypeface(null, TypefaceStyle.Italic);
                 sender.SetTypeface(null, TypefaceStyle.Italic);

@@ -670,6 +670,7 @@ namespace LanraRio
 
             board.Connector = boardConnector;
             board.UserManager = userManager;
+            board.RemoteDevicesManager = remoteDevicesManager;
 
             engineValues.DataRepository = dataRepository;
             engineValues.Configuration = configuration;
@@ -873,7 +874,7 @@ namespace LanraRio
             // location settings.
             switch (failureReason)
             {
-                case OnlineLocationInquirerFailureReason.NoLocationProvider:
+                case OnlineLocationInquirerFailureReason.NoProvider:
                     dialogSettings.Message = Resources.ViewOnlineLocationInquirerFailedNoProviderMessage;
                     view.ShowDialogWithLocationSourceSettings(dialogSettings);
                     break;
@@ -985,7 +986,7 @@ namespace LanraRio
             var dialogSettings = new DialogSettings
                                      {
                                          Title = Resources.ViewUserActionNameAutoStartOnlineLocation,
-                                         Message = board.FastScanSpeed ? Resources.ViewUserActionSwitchableOn : Resources.ViewUserActionSwitchableOff
+                                         Message = configuration.AutoStartOnlineLocationTurnedOn ? Resources.ViewUserActionSwitchableOn : Resources.ViewUserActionSwitchableOff
                                      };
             view.ShowAcknowledgeDialog(dialogSettings);
         }
@@ -1486,7 +1487,7 @@ namespace LanraRio
 
         private void ViewSetEngineCheckImage()
         {
-            var value = engineStatusInquirer.Values[StatusValueType.CheckEngine];
+            var value = engineStatusInquirer.Values[StatusValueType.DtcCode];
             // The check engine image is lit whenever the value carries any non-empty text. Null
             // and "" both count as clear.
             bool set = value.TextValue != null && value.TextValue != "";
@@ -1501,11 +1502,11 @@ namespace LanraRio
         private void ViewSetTermometersValues()
         {
             view.SetTermometerValue(LanraRioActivityTermometerType.Engine,
-                engineStatusInquirer.Values[StatusValueType.EngineTemperature].Value);
+                engineStatusInquirer.Values[StatusValueType.TempEngine].Value);
             view.SetTermometerValue(LanraRioActivityTermometerType.Exhaust,
-                engineStatusInquirer.Values[StatusValueType.ExhaustTemperature].Value);
+                engineStatusInquirer.Values[StatusValueType.TempExhaust].Value);
             view.SetTermometerValue(LanraRioActivityTermometerType.Intake,
-                engineStatusInquirer.Values[StatusValueType.IntakeTemperature].Value);
+                engineStatusInquirer.Values[StatusValueType.TempIntake].Value);
         }
 
         private void ViewSetGaugesValues()
@@ -1628,34 +1629,34 @@ namespace LanraRio
         private void ViewSetGaugesBoundariesBackgroundsAndScales()
         {
             // Each AFR unit has its own dial background and range: 10 to 20 for Lambda and 0.64 to
-            // 1.36 for FuelRatio. Any other unit leaves the previous settings in place.
+            // 1.36 for AFR. Any other unit leaves the previous settings in place.
             if (configuration.AfrUnitType == AfrUnitType.Lambda)
             {
-                view.SetGaugeBackgroundResource(LanraRioActivityGaugeType.Afr, Resource.Drawable.gaugeva_big_afr_lambda);
+                view.SetGaugeBackgroundResource(LanraRioActivityGaugeType.Afr, Resource.Drawable.afr);
                 view.SetGaugeMinimumValue(LanraRioActivityGaugeType.Afr, 10f);
                 view.SetGaugeMaximumValue(LanraRioActivityGaugeType.Afr, 20f);
             }
-            else if (configuration.AfrUnitType == AfrUnitType.FuelRatio)
+            else if (configuration.AfrUnitType == AfrUnitType.AFR)
             {
-                view.SetGaugeBackgroundResource(LanraRioActivityGaugeType.Afr, Resource.Drawable.gaugeva_big_afr_fr);
+                view.SetGaugeBackgroundResource(LanraRioActivityGaugeType.Afr, Resource.Drawable.afr_us);
                 view.SetGaugeMinimumValue(LanraRioActivityGaugeType.Afr, 0.64f);
                 view.SetGaugeMaximumValue(LanraRioActivityGaugeType.Afr, 1.36f);
             }
 
-            // kPa uses 0 to 25 with a value scale of 10, and InHg uses -15 to 22 with a scale of
+            // kPa uses 0 to 25 with a value scale of 10, and psi uses -15 to 22 with a scale of
             // 1. Any other unit keeps the previous dial.
             if (configuration.PressureUnitType == PressureUnitType.kPa)
             {
                 view.SetGaugeBackgroundResource(LanraRioActivityGaugeType.Pressure,
-                                                Resource.Drawable.gaugeva_big_pressure_kpa);
+                                                Resource.Drawable.pressure);
                 view.SetGaugeMinimumValue(LanraRioActivityGaugeType.Pressure, 0f);
                 view.SetGaugeMaximumValue(LanraRioActivityGaugeType.Pressure, 25f);
                 view.SetGaugeValueScale(LanraRioActivityGaugeType.Pressure, 10);
             }
-            else if (configuration.PressureUnitType == PressureUnitType.InHg)
+            else if (configuration.PressureUnitType == PressureUnitType.psi)
             {
                 view.SetGaugeBackgroundResource(LanraRioActivityGaugeType.Pressure,
-                                                Resource.Drawable.gaugeva_big_pressure_inhg);
+                                                Resource.Drawable.pressure_us);
                 view.SetGaugeMinimumValue(LanraRioActivityGaugeType.Pressure, -15f);
                 view.SetGaugeMaximumValue(LanraRioActivityGaugeType.Pressure, 22f);
                 view.SetGaugeValueScale(LanraRioActivityGaugeType.Pressure, 1);
@@ -1666,32 +1667,32 @@ namespace LanraRio
         {
             // Each thermometer's background and bounds are set together, so any other unit leaves
             // all three as they were.
-            if (configuration.TemperatureUnitType == TemperatureUnitType.Celsius)
+            if (configuration.TemperatureUnitType == TemperatureUnitType.C)
             {
-                view.SetTermometerBackgroundBitmap(LanraRioActivityTermometerType.Engine, Resource.Drawable.thermometerva_engine_celsius);
+                view.SetTermometerBackgroundBitmap(LanraRioActivityTermometerType.Engine, Resource.Drawable.temp_engine);
                 view.SetTermometerMinimumValue(LanraRioActivityTermometerType.Engine, -10f);
                 view.SetTermometerMaximumValue(LanraRioActivityTermometerType.Engine, 120f);
 
-                view.SetTermometerBackgroundBitmap(LanraRioActivityTermometerType.Exhaust, Resource.Drawable.thermometerva_exhaust_celsius);
+                view.SetTermometerBackgroundBitmap(LanraRioActivityTermometerType.Exhaust, Resource.Drawable.temp_exhaust);
                 view.SetTermometerMinimumValue(LanraRioActivityTermometerType.Exhaust, -10f);
                 view.SetTermometerMaximumValue(LanraRioActivityTermometerType.Exhaust, 140f);
 
-                view.SetTermometerBackgroundBitmap(LanraRioActivityTermometerType.Intake, Resource.Drawable.thermometerva_intake_celsius);
+                view.SetTermometerBackgroundBitmap(LanraRioActivityTermometerType.Intake, Resource.Drawable.temp_intake);
                 view.SetTermometerMinimumValue(LanraRioActivityTermometerType.Intake, -10f);
                 view.SetTermometerMaximumValue(LanraRioActivityTermometerType.Intake, 100f);
             }
-            else if (configuration.TemperatureUnitType == TemperatureUnitType.Fahrenheit)
+            else if (configuration.TemperatureUnitType == TemperatureUnitType.F)
             {
                 // The Fahrenheit bounds are the Celsius ones converted: -10 °C is 14 °F, 120 °C is
                 // 248 °F, 140 °C is 284 °F and 100 °C is 212 °F. Both scales therefore show the
                 // same span.
-                view.SetTermometerBackgroundBitmap(LanraRioActivityTermometerType.Engine, Resource.Drawable.thermometerva_engine_fahrenheit);
+                view.SetTermometerBackgroundBitmap(LanraRioActivityTermometerType.Engine, Resource.Drawable.temp_engine_us);
                 view.SetTermometerMinimumValue(LanraRioActivityTermometerType.Engine, 14f);
                 view.SetTermometerMaximumValue(LanraRioActivityTermometerType.Engine, 248);
-                view.SetTermometerBackgroundBitmap(LanraRioActivityTermometerType.Exhaust, Resource.Drawable.thermometerva_exhaust_fahrenheit);
+                view.SetTermometerBackgroundBitmap(LanraRioActivityTermometerType.Exhaust, Resource.Drawable.temp_exhaust_us);
                 view.SetTermometerMinimumValue(LanraRioActivityTermometerType.Exhaust, 14f);
                 view.SetTermometerMaximumValue(LanraRioActivityTermometerType.Exhaust, 284f);
-                view.SetTermometerBackgroundBitmap(LanraRioActivityTermometerType.Intake, Resource.Drawable.thermometerva_intake_fahrenheit);
+                view.SetTermometerBackgroundBitmap(LanraRioActivityTermometerType.Intake, Resource.Drawable.temp_intake_us);
                 view.SetTermometerMinimumValue(LanraRioActivityTermometerType.Intake, 14f);
                 view.SetTermometerMaximumValue(LanraRioActivityTermometerType.Intake, 212f);
             }

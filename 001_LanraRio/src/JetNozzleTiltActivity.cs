@@ -40,8 +40,8 @@ namespace LanraRio
 
             numberFormatInfo = new NumberFormatInfo();
 
-            ((Button)FindViewById(Resource.Id.JetNozzleTiltControlSetButton)).Click += HandleSetClick;
-            ((Button)FindViewById(Resource.Id.JetNozzleTiltControlCancelButton)).Click += HandleCancelClick;
+            ((Button)FindViewById(Resource.Id.jetNozzleTiltSetButton)).Click += HandleSetClick;
+            ((Button)FindViewById(Resource.Id.jetNozzleTiltCancelButton)).Click += HandleCancelClick;
 
             // The controller subscribes to Created and Set in its constructor.
             controller = LanraRioActivity.GetController().CreateJetNozzleTiltController(this);

@@ -64,15 +64,15 @@ namespace LanraRio
 		{
 			try {
 				var lambdaCalibration = new LambdaCalibration {
-					A = float.Parse (FindViewById<EditText> (Resource.Id.lambdaCalibrationAEditText).Text, numberFormatInfo),
-					B = float.Parse (FindViewById<EditText> (Resource.Id.lambdaCalibrationBEditText).Text, numberFormatInfo)
+					A = float.Parse (FindViewById<EditText> (Resource.Id.lambdaCalibrationValueA).Text, numberFormatInfo),
+					B = float.Parse (FindViewById<EditText> (Resource.Id.lambdaCalibrationValueB).Text, numberFormatInfo)
 				};						
 				// Save runs inside the try, so an exception thrown by the save handler also shows
 				// the parse error text.
 				Save (lambdaCalibration);
 			} catch {
-				FindViewById<TextView>(Resource.Id.lambdaCalibrationErrorTextView).Text
-					= Resources.ViewLambdaCalibrationParseError;
+				FindViewById<TextView>(Resource.Id.lambdaCalibrationStatus).Text
+					= CyraNor.Properties.Resources.ViewLambdaCalibrationParseError;
 			}
 		}
 		
@@ -82,9 +82,9 @@ namespace LanraRio
 		/// </summary>
 		public void SetLambdaCalibrationControlsValues (LambdaCalibration lambdaCalibration)
 		{ 
-			FindViewById<EditText> (Resource.Id.lambdaCalibrationAEditText).Text 
+			FindViewById<EditText> (Resource.Id.lambdaCalibrationValueA).Text 
 				= lambdaCalibration.A.ToString(numberFormatInfo);
-			FindViewById<EditText> (Resource.Id.lambdaCalibrationBEditText).Text
+			FindViewById<EditText> (Resource.Id.lambdaCalibrationValueB).Text
 				= lambdaCalibration.B.ToString(numberFormatInfo);
 		}	
 	}

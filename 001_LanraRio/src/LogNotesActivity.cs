@@ -41,10 +41,10 @@ namespace LanraRio {
         protected override void OnCreate(Bundle bundle) {
             base.OnCreate(bundle);
             RequestWindowFeature(WindowFeatures.IndeterminateProgress);
-            SetContentView(Resource.Layout.LogNotes);
-            logNotesEditText = FindViewById<EditText>(Resource.Id.LogNotesEditText);
-            Button saveButton = (Button)FindViewById(Resource.Id.LogNotesSaveButton);
-            Button cancelButton = (Button)FindViewById(Resource.Id.LogNotesCancelButton);
+            SetContentView(Resource.Layout.logNotes);
+            logNotesEditText = FindViewById<EditText>(Resource.Id.log_note_edittext);
+            Button saveButton = (Button)FindViewById(Resource.Id.log_note_save_button);
+            Button cancelButton = (Button)FindViewById(Resource.Id.log_note_cancel_button);
             saveButton.Click += HandleSaveClick;
             cancelButton.Click += HandleCancelClick;
             Bundle bundleReceived = Intent.Extras;

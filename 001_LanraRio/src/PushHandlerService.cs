@@ -42,7 +42,7 @@ namespace LanraRio
             NotificationManager notificationManager = (NotificationManager)context.GetSystemService(Context.NotificationService);
 
             Notification notification = new Notification();
-            notification.Icon = CyraNor.Resource.Drawable.LanraRioNotificationLogo;
+            notification.Icon = Resource.Drawable.app_icon;
             notification.Flags |= NotificationFlags.AutoCancel;
             notification.Defaults |= NotificationDefaults.Sound;
             notification.Flags |= NotificationFlags.ShowLights;
@@ -56,8 +56,8 @@ namespace LanraRio
             // notification.
             PendingIntent pendingIntent = PendingIntent.GetActivity(context, 0, intent, 0);
 
-            string message = string.Format(Resources.ViewChatNotificationMessage, fromUserName);
-            string title = Resources.ViewChatNotificationTitle;
+            string message = string.Format(CyraNor.Properties.Resources.ViewChatNotificationMessage, fromUserName);
+            string title = CyraNor.Properties.Resources.ViewChatNotificationTitle;
 
             notification.SetLatestEventInfo(context, title, message, pendingIntent);
 

@@ -33,14 +33,14 @@ namespace LanraRio
 		{
 			base.OnCreate(bundle);
 			RequestWindowFeature(WindowFeatures.IndeterminateProgress);		
-			SetContentView (Resource.Layout.AccountRegister);
+			SetContentView (Resource.Layout.Register);
 			
-			registerSavePasswordCheckbox = FindViewById<CheckBox> (Resource.Id.save_password);
-			registerStatus = FindViewById<TextView> (Resource.Id.register_status);
+			registerSavePasswordCheckbox = FindViewById<CheckBox> (Resource.Id.registerSavePasswordCheckbox);
+			registerStatus = FindViewById<TextView> (Resource.Id.registerStatus);
 
-			FindViewById<Button> (Resource.Id.cancel_button).Click += HandleCancelClick;
-			FindViewById<Button> (Resource.Id.register_button).Click += HandleRegisterClick;
-			FindViewById<TextView> (Resource.Id.go_login).Click += HandleGoLoginClick;
+			FindViewById<Button> (Resource.Id.registerCancelButton).Click += HandleCancelClick;
+			FindViewById<Button> (Resource.Id.registerButton).Click += HandleRegisterClick;
+			FindViewById<TextView> (Resource.Id.registerGoLogin).Click += HandleGoLoginClick;
 			
 			// Defaults to Canceled so that a back-press or any exit other than Close reports no
 			// registration to the caller.
@@ -84,14 +84,14 @@ namespace LanraRio
 			var validator = new UserInputDataValidator();
 			
 			var user = new UserWithRoles {
-				UserName = FindViewById<EditText> (Resource.Id.register_email).Text,
-				Password = FindViewById<EditText> (Resource.Id.register_password).Text,
+				UserName = FindViewById<EditText> (Resource.Id.registerEmail).Text,
+				Password = FindViewById<EditText> (Resource.Id.registerPassword).Text,
 				SavePassword = registerSavePasswordCheckbox.Checked
 			};
 			
-			string repeatedPassword = FindViewById<EditText> (Resource.Id.register_password_r).Text;
+			string repeatedPassword = FindViewById<EditText> (Resource.Id.registerRepeatedPassword).Text;
 			
-			bool termsAccepted = FindViewById<CheckBox> (Resource.Id.register_accept_terms).Checked;
+			bool termsAccepted = FindViewById<CheckBox> (Resource.Id.registerAcceptTermsCheckbox).Checked;
 			// Stops at the first failing check, and ErrorMessage holds only that check's text.
 			if (!validator.IsValidForRegistration(user, repeatedPassword, termsAccepted)) {
 				SetRegisterStatusText(validator.ErrorMessage);

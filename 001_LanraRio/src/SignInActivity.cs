@@ -30,15 +30,15 @@ namespace LanraRio
 		{
 			base.OnCreate (bundle);
 			RequestWindowFeature(WindowFeatures.IndeterminateProgress);
-			SetContentView(Resource.Layout.LoginForm);
+			SetContentView(Resource.Layout.Login);
 			loginEmail 				= FindViewById<EditText>(Resource.Id.loginEmail);
 			loginPassword 			= FindViewById<EditText>(Resource.Id.loginPassword);
 			loginSavePasswordCheckbox = FindViewById<CheckBox>(Resource.Id.loginSavePasswordCheckbox);
 			loginStatus				 	= FindViewById<TextView>(Resource.Id.loginStatus);
 			
 			FindViewById<Button>(Resource.Id.loginCancelButton).Click += HandleLoginCancelClick;
-			FindViewById<Button>(Resource.Id.loginLoginButton).Click += HandleLoginClick;
-			FindViewById<TextView>(Resource.Id.textViewGoRegister).Click += HandleGoRegisterClick;
+			FindViewById<Button>(Resource.Id.loginButton).Click += HandleLoginClick;
+			FindViewById<TextView>(Resource.Id.loginGoRegister).Click += HandleGoRegisterClick;
 			// Default result is Canceled, so leaving by the back key reports no sign-in. Only
 			// Close switches the result to Ok.
 			SetResult(Result.Canceled);

@@ -552,6 +552,7 @@ namespace Android.App
 
 		public void Notify(int id, Notification notification)
 		{
+			Show(id, notification);
 			Screen.Write("notification: " + notification.ContentTitle + " | " + notification.ContentText);
 		}
 	}

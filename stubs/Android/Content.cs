@@ -79,6 +79,7 @@ namespace Android.Content
 						created = true;
 					}
 				}
+				Screen.Write("service: " + service.ComponentType.Name + (service.Action != null ? " " + service.Action : ""));
 				if (created)
 					instance.OnCreate();
 				instance.Start(service);
@@ -110,6 +111,7 @@ namespace Android.Content
 			List<Tuple<BroadcastReceiver, IntentFilter, Context>> matching;
 			lock (receivers)
 				matching = receivers.Where(r => r.Item2.HasAction(intent.Action)).ToList();
+			matching.AddRange(DeclaredReceivers(intent));
 			foreach (var r in matching)
 				UiThread.Post(() => r.Item1.OnReceive(r.Item3, intent));
 		}
