@@ -1019,7 +1019,7 @@ namespace LanraRio
 
                     dtcCodesList.Add(new DTCCode(dtcCode));
 
-                    FireProcessingProgressed(i);
+                    FireProcessingProgressed(1);
                 }
 
                 FireProcessingStopped();                
@@ -1263,8 +1263,7 @@ namespace LanraRio
 
                 transferedBytesCount += bytesToTransferCount;
 
-                // This passes the size of the packet just sent, not the running total. The DTC
-                // reader, by contrast, passes the loop index.
+                // This passes the size of the packet just sent, not the running total.
                 FireProcessingProgressed(bytesToTransferCount);
             }
 

@@ -354,6 +354,7 @@ namespace LanraRio
 				
 				if (!board.AskToGetLogValuesData(ref buffer, valuesCountRemaining * valuePacketSize))
 				{
+					LogTranferredFromBoardError(log);
 					FireMoveLogStopped();
 					FireErrorOccurred(ErrorGetFromBoard);
 					return;
