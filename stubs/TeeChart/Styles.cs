@@ -1,6 +1,7 @@
 // Stand-in for Steema TeeChart's series (Steema.TeeChart.Styles): a series keeps the points added to it.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Steema.TeeChart.Styles
 {
@@ -34,12 +35,20 @@ namespace Steema.TeeChart.Styles
 		public void EndUpdate()
 		{
 		}
+
+		/// <summary>Stand-in: the title and the points, "(x, y)" each, for the host to print.</summary>
+		public override string ToString()
+		{
+			lock (XValues)
+				return Title + ":" + string.Concat(XValues.Select((x, i) => " (" + x + ", " + YValues[i] + ")"));
+		}
 	}
 
 	public class SeriesCollection
 	{
 		private readonly List<Series> series = new List<Series>();
 
+		public int Count { get { return series.Count; } }
 		public Series this[int index] { get { return series[index]; } }
 
 		public Series Add(Type seriesType)

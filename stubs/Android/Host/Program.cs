@@ -245,6 +245,9 @@ namespace Host
 			if (view.GetType().Assembly == app)
 				foreach (var property in view.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(p => p.PropertyType.IsPrimitive))
 					state += "  " + property.Name + " " + property.GetValue(view, null);
+			var chart = view as Steema.TeeChart.TChart;
+			for (int i = 0; chart != null && i < chart.Series.Count; i++)
+				state += "\n" + indent + "    " + chart.Series[i];
 			var spinner = view as Spinner;
 			if (spinner != null)
 				state += "  selected " + spinner.SelectedItemPosition;

@@ -1,0 +1,285 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Android.App;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using CyraNor;
+using Steema.TeeChart;
+using Xunit;
+using Resources = CyraNor.Properties.Resources;
+
+namespace LanraRio.Tests
+{
+    /// <summary>
+    /// The screens the main screen opens (issue 7), each through its real activity under the Android
+    /// stand-in, opened as the main screen opens it, against the server stand-in.
+    /// </summary>
+    [Collection("Android")]
+    public class ScreensTests : IClassFixture<ServerFixture>, IDisposable
+    {
+        const string Password = "secret12";
+
+        public ScreensTests(ServerFixture server)
+        {
+            StandIn.DataFolder = ServerTests.NewFolder();
+            Screen.Reset();
+            lock (UiThread.Errors)
+                UiThread.Errors.Clear();
+        }
+
+        /// <summary>What the app threw on the UI thread fails the test too.</summary>
+        public void Dispose()
+        {
+            Screen.Reset();
+            StandIn.Bluetooth = null;
+            Assert.Empty(UiThread.Errors);
+        }
+
+        static LanraRioActivity Launch()
+        {
+            Screen.Launch(typeof(LanraRioActivity));
+            UiThread.WaitIdle();
+            return (LanraRioActivity)Screen.Current;
+        }
+
+        static T Find<T>(int id) where T : View
+        {
+            return UiThread.Invoke(() => (T)Screen.Current.FindViewById(id));
+        }
+
+        static string Text(int id)
+        {
+            return Find<TextView>(id).Text;
+        }
+
+        static void Type(int id, string text)
+        {
+            UiThread.Invoke(() => Find<EditText>(id).Text = text);
+        }
+
+        static void Tap(int id)
+        {
+            UiThread.Invoke(() => Find<View>(id).PerformClick());
+            UiThread.WaitIdle();
+        }
+
+        static void Until(Func<bool> condition)
+        {
+            ServerTests.Wait(condition, "the screen");
+        }
+
+        /// <summary>Picks the item of the dialog on top that starts with the text.</summary>
+        static void Pick(string item)
+        {
+            Until(() => Screen.TopDialog is AlertDialog);
+            var dialog = (AlertDialog)Screen.TopDialog;
+            UiThread.Invoke(() => dialog.PickItem(Array.FindIndex(dialog.Items, i => i.StartsWith(item))));
+            UiThread.WaitIdle();
+        }
+
+        static object Field(object o, string name)
+        {
+            return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+        }
+
+        /// <summary>A phone engine log of 50 packets with the RPM 3000 in each, placed as a download leaves it.</summary>
+        static Log PlacePhoneLog()
+        {
+            var log = new Log
+            {
+                Vin = "VIN456789012", EngineNumber = "E1234567", SerialNumber = "0011223344",
+                Ticks = new DateTime(2024, 5, 6, 7, 8, 0).Ticks, ValuePacketsCount = 50,
+                SpeedType = LogSpeedType.Normal, EcuType = LogEcuType.Siemens, Type = LogType.Engine,
+                DataVersionType = LogDataVersionType.StatusBytesFormat_9,
+            };
+            var data = new byte[log.SizeBytes];
+            for (int i = 0; i < data.Length; i += 46)
+            {
+                data[i + 6] = 3000 % 256;
+                data[i + 7] = 3000 / 256;
+            }
+            Directory.CreateDirectory(Path.Combine(StandIn.FilesFolder, "logHeaders"));
+            File.WriteAllText(Path.Combine(StandIn.FilesFolder, "logHeaders", log.FileName), log.SerializedLogHeader);
+            Directory.CreateDirectory(Path.Combine(StandIn.FilesFolder, "logData"));
+            File.WriteAllBytes(Path.Combine(StandIn.FilesFolder, "logData", log.FileName), data);
+            return log;
+        }
+
+        static void OpenLogCommand(string command)
+        {
+            UiThread.Invoke(() => Find<ListView>(Resource.Id.logsListView).PerformItemClick(null, 0, 0));
+            Pick(command);
+        }
+
+        static string NewUserName()
+        {
+            return Guid.NewGuid().ToString("N").Substring(0, 10) + "@example.com";
+        }
+
+        [Fact]
+        public void SignInShowsTheValidatorsThenTheServersMessageAndClosesWhenRight()
+        {
+            // The account is made from another phone, as the register form makes it.
+            var userName = NewUserName();
+            var phone = new Phone(ServerTests.NewFolder());
+            var registered = new ManualResetEventSlim();
+            phone.UserManager.RegisterSuccess += registered.Set;
+            phone.UserManager.Register(new UserWithRoles { UserName = userName, Password = Password, SavePassword = true });
+            Assert.True(registered.Wait(15000));
+            StandIn.DataFolder = ServerTests.NewFolder();
+            Launch();
+            Tap(Resource.Id.account);
+            Until(() => Screen.Current is SignInActivity);
+
+            Type(Resource.Id.loginEmail, "rider.example.com");
+            Type(Resource.Id.loginPassword, Password);
+            Tap(Resource.Id.loginButton);
+            Assert.Equal("Enter valid email.", Text(Resource.Id.loginStatus));
+            Assert.DoesNotContain(Screen.Lines, l => l.StartsWith("dialog: " + Resources.ViewSignInProgressTitle));
+
+            Type(Resource.Id.loginEmail, userName);
+            Type(Resource.Id.loginPassword, "wrong123");
+            Tap(Resource.Id.loginButton);
+            Until(() => Text(Resource.Id.loginStatus) == "Invalid user name or password");
+
+            Type(Resource.Id.loginPassword, Password);
+            Tap(Resource.Id.loginButton);
+            Until(() => Screen.Current is LanraRioActivity && Text(Resource.Id.account) == userName);
+        }
+
+        [Fact]
+        public void RegisterRefusesDifferentPasswordsAndUntickedTermsThenMakesTheAccount()
+        {
+            var userName = NewUserName();
+            Launch();
+            Tap(Resource.Id.account);
+            Until(() => Screen.Current is SignInActivity);
+            Tap(Resource.Id.loginGoRegister);
+            Until(() => Screen.Current is RegisterActivity);
+
+            Type(Resource.Id.registerEmail, userName);
+            Type(Resource.Id.registerPassword, Password);
+            Type(Resource.Id.registerRepeatedPassword, "secret13");
+            Tap(Resource.Id.registerButton);
+            Assert.Equal("Passwords must match.", Text(Resource.Id.registerStatus));
+
+            Type(Resource.Id.registerRepeatedPassword, Password);
+            Tap(Resource.Id.registerButton);
+            Assert.Equal("You have to accept terms of use.", Text(Resource.Id.registerStatus));
+
+            Tap(Resource.Id.registerAcceptTermsCheckbox);
+            Tap(Resource.Id.registerButton);
+            Until(() => Screen.Current is LanraRioActivity && Text(Resource.Id.account) == userName);
+        }
+
+        [Fact]
+        public void ValueAlarmSetWithTheBarIsKept()
+        {
+            Launch();
+            Tap(Resource.Id.bankLayout4);
+            Pick(Resources.ViewBankCommandSetAlarm);
+            Until(() => Screen.Current is ValueAlarmActivity);
+            Assert.Equal(new[] { "0", "10500" }, new[] { Text(Resource.Id.alarmMinValue), Text(Resource.Id.alarmMaxValue) });
+
+            UiThread.Invoke(() => Find<SeekBar>(Resource.Id.alarmValueSeekBar).SetProgressByUser(50));
+            Assert.Equal("5250", Text(Resource.Id.alarmValue));
+            Tap(Resource.Id.alarmSaveButton);
+            Until(() => Screen.Current is LanraRioActivity);
+
+            Tap(Resource.Id.bankLayout4);
+            Pick(Resources.ViewBankCommandSetAlarm);
+            Until(() => Screen.Current is ValueAlarmActivity && Text(Resource.Id.alarmValue) == "5250");
+            Assert.Equal(50, Find<SeekBar>(Resource.Id.alarmValueSeekBar).Progress);
+        }
+
+        [Fact]
+        public void LambdaCalibrationShowsTheErrorForTextThenSavesAGoodPair()
+        {
+            Launch();
+            var actions = Find<ListView>(Resource.Id.actionsListView);
+            UiThread.Invoke(() => actions.PerformItemClick(null, Enumerable.Range(0, actions.Count)
+                .First(i => ((TextView)actions.Adapter.GetView(i, null, actions)).Text == Resources.ViewUserActionNameConfiguration), 0));
+            Pick(Resources.ViewUserActionNameLambdaCalibration);
+            Until(() => Screen.Current is LambdaCalibrationActivity);
+
+            Type(Resource.Id.lambdaCalibrationValueA, "x1");
+            Tap(Resource.Id.lambdaCalibrationSaveButton);
+            Assert.Equal(Resources.ViewLambdaCalibrationParseError, Text(Resource.Id.lambdaCalibrationStatus));
+            Assert.IsType<LambdaCalibrationActivity>(Screen.Current);
+
+            Type(Resource.Id.lambdaCalibrationValueA, "1.5");
+            Type(Resource.Id.lambdaCalibrationValueB, "0.2");
+            Tap(Resource.Id.lambdaCalibrationSaveButton);
+            Until(() => Screen.Current is LanraRioActivity && Screen.TopDialog != null);
+            Assert.Equal("A = 1.5  B = 0.2", ((AlertDialog)Screen.TopDialog).Message);
+        }
+
+        // The board is connected where Board.Connect goes once its role check passes (the connector's
+        // Connect); the screen opens as the Jet nozzle tilt action opens it.
+        [Fact]
+        public void JetNozzleTiltChoiceReachesTheBoard()
+        {
+            var packets = ServerTests.NewFolder() + ".bin";
+            Directory.CreateDirectory(Path.GetDirectoryName(packets));
+            File.WriteAllBytes(packets, new byte[46]);
+            using (var boardProcess = new StandInProcess("Board", "--ecu 1 --packets \"" + packets + "\""))
+            {
+                StandIn.Bluetooth = "LanraRio=127.0.0.1:" + boardProcess.Address;
+                var main = Launch();
+                var controller = LanraRioActivity.GetController();
+                var board = (Board)Field(controller, "board");
+                ((IBoardBluetoothConnector)Field(controller, "boardConnector")).Connect();
+                Until(() => board.IsConnected);
+
+                UiThread.Invoke(main.ShowJetNozzleTiltView);
+                Until(() => Screen.Current is JetNozzleTiltActivity);
+                Assert.True(Find<RadioButton>(Resource.Id.jetNozzleTiltOffRadio).Checked);
+                Tap(Resource.Id.jetNozzleTiltUpAboveSpeedRadio);
+                Type(Resource.Id.jetNozzleTiltSpeed, "60");
+                Tap(Resource.Id.jetNozzleTiltSetButton);
+
+                Until(() => Screen.Current is LanraRioActivity);
+                Assert.Contains(boardProcess.Lines, l => l.StartsWith("J 03 3C # -> "));
+                Assert.Equal(JetNozzleTiltType.UpAboveSpeed, board.JetNozzleTilt.Type);
+                board.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void LogNotesAreKeptInTheLogHeader()
+        {
+            var log = PlacePhoneLog();
+            Launch();
+            OpenLogCommand(Resources.ViewLogCommandAddNotesBeforeUpload);
+            Until(() => Screen.Current is LogNotesActivity);
+
+            var notes = "Dyno run" + Environment.NewLine + "second pull";
+            Type(Resource.Id.log_note_edittext, notes);
+            Tap(Resource.Id.log_note_save_button);
+            Until(() => Screen.Current is LanraRioActivity);
+
+            var saved = new Log();
+            saved.DeserializeLogHeader(File.ReadAllText(Path.Combine(StandIn.FilesFolder, "logHeaders", log.FileName)));
+            Assert.Equal(notes, saved.Notes);
+        }
+
+        [Fact]
+        public void AfrChartShowsEveryTenthPointOfTheLogAgainstTime()
+        {
+            PlacePhoneLog();
+            Launch();
+            OpenLogCommand(Resources.ViewLogCommandShowAfrChart);
+            Until(() => Screen.Current is AfrChartActivity);
+
+            var chart = (TChart)Screen.Current.ContentView;
+            Until(() => chart.Series[1].Count == 5);
+            Assert.Equal(new[] { 0, 1, 2, 3, 4.0 }, chart.Series[1].XValues.Select(x => Math.Round(x, 3)));
+            Assert.All(chart.Series[1].YValues, rpm => Assert.Equal(3, rpm));
+            Assert.Equal(chart.Series[1].XValues, chart.Series[0].XValues);
+        }
+    }
+}
