@@ -163,7 +163,7 @@ namespace LanraRio.Tests
             var pressure = Find<GaugeView>(Resource.Id.gaugePressure);
             Assert.Equal(new[] { -15f, 22f }, new[] { pressure.MinimumValue, pressure.MaximumValue });
             var afr = Find<GaugeView>(Resource.Id.gaugeAfr);
-            Assert.Equal(new[] { 0.64f, 1.36f }, new[] { afr.MinimumValue, afr.MaximumValue });
+            Assert.Equal(new[] { 10f, 20f }, new[] { afr.MinimumValue, afr.MaximumValue });
             var engine = Find<TermometerView>(Resource.Id.tempEngine);
             Assert.Equal(new[] { 14f, 248f }, new[] { engine.MinimumValue, engine.MaximumValue });
             Assert.NotEqual(afrLabel, Text(Resource.Id.bankLabel6));

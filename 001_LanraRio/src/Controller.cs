@@ -1628,19 +1628,19 @@ namespace LanraRio
 
         private void ViewSetGaugesBoundariesBackgroundsAndScales()
         {
-            // Each AFR unit has its own dial background and range: 10 to 20 for Lambda and 0.64 to
-            // 1.36 for AFR. Any other unit leaves the previous settings in place.
+            // Each AFR unit has its own dial background and range: 0.64 to 1.36 for Lambda and 10
+            // to 20 for AFR. Any other unit leaves the previous settings in place.
             if (configuration.AfrUnitType == AfrUnitType.Lambda)
             {
                 view.SetGaugeBackgroundResource(LanraRioActivityGaugeType.Afr, Resource.Drawable.afr);
-                view.SetGaugeMinimumValue(LanraRioActivityGaugeType.Afr, 10f);
-                view.SetGaugeMaximumValue(LanraRioActivityGaugeType.Afr, 20f);
+                view.SetGaugeMinimumValue(LanraRioActivityGaugeType.Afr, 0.64f);
+                view.SetGaugeMaximumValue(LanraRioActivityGaugeType.Afr, 1.36f);
             }
             else if (configuration.AfrUnitType == AfrUnitType.AFR)
             {
                 view.SetGaugeBackgroundResource(LanraRioActivityGaugeType.Afr, Resource.Drawable.afr_us);
-                view.SetGaugeMinimumValue(LanraRioActivityGaugeType.Afr, 0.64f);
-                view.SetGaugeMaximumValue(LanraRioActivityGaugeType.Afr, 1.36f);
+                view.SetGaugeMinimumValue(LanraRioActivityGaugeType.Afr, 10f);
+                view.SetGaugeMaximumValue(LanraRioActivityGaugeType.Afr, 20f);
             }
 
             // kPa uses 0 to 25 with a value scale of 10, and psi uses -15 to 22 with a scale of
