@@ -1,39 +1,37 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Android.App;
 using Android.Runtime;
 using CyraNor;
 using Xunit;
+using static LanraRio.Tests.TestHelpers;
 
 namespace LanraRio.Tests
 {
     /// <summary>
     /// The board stand-in run as a child process on a free port, with its data files in a temp folder, and
-    /// the phone's board objects joined as Controller.CreateModelObjects / PassModelObjectsReferences join
-    /// them. Board and log events are recorded by name; the stand-in's printed lines are kept.
+    /// a phone whose board objects are joined as Controller.CreateModelObjects / PassModelObjectsReferences
+    /// join them. Board and log events are recorded by name; the stand-in's printed lines are kept.
     /// </summary>
     sealed class BoardStandIn : IDisposable
     {
-        public readonly string Folder = Path.Combine(Path.GetTempPath(), "LanraRioBoardTests", Guid.NewGuid().ToString());
-        readonly List<string> lines = new List<string>();
+        public readonly string Folder = NewFolder();
         readonly List<string> events = new List<string>();
-        Process process;
+        StandInProcess process;
+        Phone phone;
 
-        public AndroidDataRepository DataRepository;
-        public BoardBluetoothConnector Connector;
-        public Board Board;
-        public EngineValuesCollection EngineValues;
-        public EngineStatusInquirer Inquirer;
-        public LogsCollection Logs;
+        public AndroidDataRepository DataRepository { get { return phone.DataRepository; } }
+        public BoardBluetoothConnector Connector { get { return phone.BoardConnector; } }
+        public Board Board { get { return phone.Board; } }
+        public EngineValuesCollection EngineValues { get { return phone.EngineValues; } }
+        public EngineStatusInquirer Inquirer { get { return phone.EngineStatusInquirer; } }
+        public LogsCollection Logs { get { return phone.Logs; } }
 
         public BoardStandIn()
         {
             Directory.CreateDirectory(Folder);
-            StandIn.DataFolder = Path.Combine(Folder, "phone");
         }
 
         /// <summary>Writes a data file for the stand-in and returns its path.</summary>
@@ -46,51 +44,14 @@ namespace LanraRio.Tests
 
         public BoardStandIn Start(params string[] options)
         {
-            var exe = Path.GetFullPath(Path.Combine(StandIn.AppFolder, "..", "stubs", "Board", "bin", "Debug", "net48", "Board.exe"));
-            var arguments = string.Join(" ", new[] { exe, "--port", "0" }.Concat(options).Select(a => "\"" + a + "\""));
-            process = new Process { StartInfo = new ProcessStartInfo("mono", arguments) { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true } };
-            process.OutputDataReceived += (sender, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
-            process.Start();
-            process.BeginOutputReadLine();
-            Assert.True(Until(() => Lines.Any(l => l.StartsWith("listening "))), "the board stand-in did not start");
-            StandIn.Bluetooth = "LanraRio=127.0.0.1:" + Lines.First(l => l.StartsWith("listening ")).Split(' ')[1];
+            process = PairedBoard(string.Join(" ", new[] { "--port", "0" }.Concat(options).Select(a => "\"" + a + "\"")));
             Join();
             return this;
         }
 
         void Join()
         {
-            var activity = new Activity();
-            DataRepository = new AndroidDataRepository { AssetManager = activity.Assets, SharedPreferences = activity.GetSharedPreferences("LanraRio", 0), RootFolderPath = activity.FilesDir.AbsolutePath };
-            var configuration = new Configuration();
-            Connector = new BoardBluetoothConnector { DeviceName = "LanraRio", DefaultTimeout = 3000, BluetoothAdapter = Android.Bluetooth.BluetoothAdapter.DefaultAdapter };
-            Board = new Board();
-            EngineValues = new EngineValuesCollection();
-            Inquirer = new EngineStatusInquirer { Interval = 400 };
-            Logs = new LogsCollection();
-            var server = new Server();
-            var userManager = new UserManager();
-
-            configuration.DataRepository = DataRepository;
-            BoardProgram.DataRepository = DataRepository;
-            Board.Connector = Connector;
-            Board.UserManager = userManager;
-            Board.RemoteDevicesManager = new RemoteDevicesManager();
-            EngineValues.DataRepository = DataRepository;
-            EngineValues.Configuration = configuration;
-            EngineValues.Board = Board;
-            Inquirer.Board = Board;
-            Inquirer.Values = EngineValues;
-            Inquirer.Configuration = configuration;
-            Logs.DataRepository = DataRepository;
-            Logs.Board = Board;
-            Logs.UserManager = userManager;
-            Logs.Server = server;
-            Logs.Configuration = configuration;
-            userManager.DataRepository = DataRepository;
-            userManager.Server = server;
-            userManager.Configuration = configuration;
-
+            phone = new Phone(Path.Combine(Folder, "phone"));
             foreach (var name in new[] { "Connected", "Disconnecting", "Disconnected", "StatusReceived", "OldBoardDetected", "ProgramRequiresUpdate", "ProgramUpdated",
                 "ProgramUpdateFailed", "DTCCodesUpdated", "DTCCodesCleared", "DealerModeChanged", "KeepClearedDTCChanged", "ScanSpeedChanged",
                 "JetNozzleTiltChanged", "PIDAvailabilityChanged", "LoggingEngineStarted", "LoggingEngineStopped", "LoggingCANStarted", "LoggingCANStopped" })
@@ -108,7 +69,7 @@ namespace LanraRio.Tests
             return () => { lock (events) events.Add(name); };
         }
 
-        public string[] Lines { get { lock (lines) return lines.ToArray(); } }
+        public string[] Lines { get { return process.Lines; } }
         public string[] Events { get { lock (events) return events.ToArray(); } }
 
         public int Count(string name)
@@ -116,33 +77,21 @@ namespace LanraRio.Tests
             return Events.Count(e => e == name);
         }
 
-        static bool Until(Func<bool> condition, int milliseconds = 8000)
-        {
-            var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
-            while (!condition())
-            {
-                if (DateTime.UtcNow > end)
-                    return false;
-                Thread.Sleep(20);
-            }
-            return true;
-        }
-
         public void WaitFor(Func<bool> condition)
         {
-            Assert.True(Until(condition), "condition not met; events: " + string.Join(", ", Events.Distinct()));
+            Assert.True(Within(condition, 8000), "condition not met; events: " + string.Join(", ", Events.Distinct()));
         }
 
         /// <summary>Waits until the event has been recorded count times in all.</summary>
         public void WaitFor(string name, int count = 1, int milliseconds = 8000)
         {
-            Assert.True(Until(() => Count(name) >= count, milliseconds), name + " x" + count + " not seen; events: " + string.Join(", ", Events.Distinct()));
+            Assert.True(Within(() => Count(name) >= count, milliseconds), name + " x" + count + " not seen; events: " + string.Join(", ", Events.Distinct()));
         }
 
         /// <summary>Waits until the stand-in has printed the line (a command and its answer).</summary>
         public void WaitForLine(string line)
         {
-            Assert.True(Until(() => Lines.Contains(line)), "board did not print \"" + line + "\"; it printed: " + string.Join(" | ", Lines.Where(l => !l.StartsWith("S#"))));
+            Assert.True(Within(() => Lines.Contains(line), 8000), "board did not print \"" + line + "\"; it printed: " + string.Join(" | ", Lines.Where(l => !l.StartsWith("S#"))));
         }
 
         /// <summary>Connects as Board.Connect does once the role check has passed, and waits for the status.</summary>
@@ -155,21 +104,20 @@ namespace LanraRio.Tests
         /// <summary>A line typed to the stand-in ("ecu 0|1").</summary>
         public void Type(string line)
         {
-            process.StandardInput.WriteLine(line);
+            process.Type(line);
         }
 
         public void Kill()
         {
             process.Kill();
-            process.WaitForExit();
         }
 
         public void Dispose()
         {
-            if (Connector != null)
+            if (phone != null)
                 Connector.Disconnect();
-            if (process != null && !process.HasExited)
-                Kill();
+            if (process != null)
+                process.Dispose();
             try
             {
                 Directory.Delete(Folder, true);

@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.Runtime;
@@ -10,6 +8,7 @@ using Android.Views;
 using Android.Widget;
 using CyraNor;
 using Xunit;
+using static LanraRio.Tests.TestHelpers;
 using Resources = CyraNor.Properties.Resources;
 
 namespace LanraRio.Tests
@@ -18,105 +17,23 @@ namespace LanraRio.Tests
     /// The main screen's jobs through the real LanraRioActivity under the Android stand-in, each touch as
     /// the user makes it. No network: role checks get the app's own no-role answer without a server.
     /// </summary>
-    [Collection("StandIn")]
+    [Collection("Android")]
     public class MainScreenTests : IDisposable
     {
         public MainScreenTests()
         {
-            StandIn.DataFolder = Path.Combine(Path.GetTempPath(), "LanraRioMainScreenTests", Guid.NewGuid().ToString());
+            NewScreen();
             StandIn.NetworkConnected = false;
-            Screen.Reset();
-            lock (UiThread.Errors)
-                UiThread.Errors.Clear();
         }
 
-        /// <summary>What the app threw on the UI thread fails the test too.</summary>
         public void Dispose()
         {
-            Screen.Reset();
-            StandIn.NetworkConnected = true;
-            Assert.Empty(UiThread.Errors);
-        }
-
-        static void Launch()
-        {
-            Screen.Launch(typeof(LanraRioActivity));
-            UiThread.WaitIdle();
-        }
-
-        static T Find<T>(int id) where T : View
-        {
-            return UiThread.Invoke(() => (T)Screen.Current.FindViewById(id));
+            EndScreen();
         }
 
         static int Id(string name)
         {
             return (int)typeof(Resource.Id).GetField(name).GetValue(null);
-        }
-
-        static string Text(int id)
-        {
-            return Find<TextView>(id).Text;
-        }
-
-        static void Tap(int id)
-        {
-            UiThread.Invoke(() => Find<View>(id).PerformClick());
-            UiThread.WaitIdle();
-        }
-
-        static string TextOf(View view)
-        {
-            var group = view as ViewGroup;
-            return group == null ? ((TextView)view).Text
-                : string.Join(" | ", Enumerable.Range(0, group.ChildCount).Select(i => TextOf(group.GetChildAt(i))));
-        }
-
-        static string[] Items(int listId)
-        {
-            var list = Find<ListView>(listId);
-            return UiThread.Invoke(() => Enumerable.Range(0, list.Count).Select(i => TextOf(list.Adapter.GetView(i, null, list))).ToArray());
-        }
-
-        static void PickItem(int listId, int position)
-        {
-            UiThread.Invoke(() => Find<ListView>(listId).PerformItemClick(null, position, position));
-            UiThread.WaitIdle();
-        }
-
-        static void Until(Func<bool> condition)
-        {
-            for (int i = 0; i < 100 && !condition(); i++)
-                Thread.Sleep(100);
-            Assert.True(condition());
-        }
-
-        static AlertDialog TopDialog()
-        {
-            Until(() => Screen.TopDialog != null);
-            return (AlertDialog)Screen.TopDialog;
-        }
-
-        /// <summary>Picks the item of the dialog on top that starts with the text.</summary>
-        static void Pick(string item)
-        {
-            var dialog = TopDialog();
-            UiThread.Invoke(() => dialog.PickItem(Array.FindIndex(dialog.Items, i => i.StartsWith(item))));
-            UiThread.WaitIdle();
-        }
-
-        static void Press(DialogButtonType button)
-        {
-            var dialog = TopDialog();
-            UiThread.Invoke(() => dialog.PressButton(button));
-            UiThread.WaitIdle();
-        }
-
-        static void RunConfigurationAction(string name)
-        {
-            PickItem(Resource.Id.actionsListView, Array.IndexOf(Items(Resource.Id.actionsListView), Resources.ViewUserActionNameConfiguration));
-            if (name != null)
-                Pick(name);
         }
 
         [Fact]
@@ -207,18 +124,8 @@ namespace LanraRio.Tests
         [Fact]
         public void PhoneLogIsListedSavedAsCsvAndDeletedAfterConfirmation()
         {
-            var log = new Log
-            {
-                Vin = "VIN456789012", EngineNumber = "E1234567", SerialNumber = "0011223344",
-                Ticks = new DateTime(2024, 5, 6, 7, 8, 0).Ticks, ValuePacketsCount = 50,
-                SpeedType = LogSpeedType.Normal, EcuType = LogEcuType.Siemens, Type = LogType.Engine,
-                DataVersionType = LogDataVersionType.StatusBytesFormat_9,
-            };
+            var log = PlacePhoneLog(0);
             var header = Path.Combine(StandIn.FilesFolder, "logHeaders", log.FileName);
-            Directory.CreateDirectory(Path.GetDirectoryName(header));
-            File.WriteAllText(header, log.SerializedLogHeader);
-            Directory.CreateDirectory(Path.Combine(StandIn.FilesFolder, "logData"));
-            File.WriteAllBytes(Path.Combine(StandIn.FilesFolder, "logData", log.FileName), new byte[log.SizeBytes]);
             Launch();
 
             Assert.Equal(new[] { "06.05.2024 07:08 | E1234567 | " + log.TimeLengthFormatted }, Items(Resource.Id.logsListView));

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Android.App;
 using Android.Runtime;
 using CyraNor;
 using Xunit;
+using static LanraRio.Tests.TestHelpers;
 
 namespace LanraRio.Tests
 {
@@ -12,32 +12,21 @@ namespace LanraRio.Tests
     /// The model layer's jobs through its own objects, built as Controller.CreateModelObjects builds them,
     /// each test in a data folder of its own (StandIn.DataFolder is process-wide, hence the collection).
     /// </summary>
-    [Collection("StandIn")]
+    [Collection("Android")]
     public class ModelTests
     {
         public ModelTests()
         {
-            StandIn.DataFolder = Path.Combine(Path.GetTempPath(), "LanraRioModelTests", Guid.NewGuid().ToString());
-        }
-
-        static AndroidDataRepository CreateDataRepository()
-        {
-            var context = new Activity();
-            return new AndroidDataRepository
-            {
-                AssetManager = context.Assets,
-                SharedPreferences = context.GetSharedPreferences("LanraRio", 0),
-                RootFolderPath = context.FilesDir.AbsolutePath,
-            };
+            StandIn.DataFolder = NewFolder();
         }
 
         static UserManager SaveUser(string userName, string password, bool savePassword)
         {
-            var userManager = new UserManager { DataRepository = CreateDataRepository() };
+            var userManager = new UserManager { DataRepository = NewDataRepository(new Activity()) };
             userManager.User.UserName = userName;
             userManager.User.Password = password;
             userManager.User.SavePassword = savePassword;
-            CreateDataRepository().SaveUserRolesAndValidityTimes(userManager);
+            NewDataRepository(new Activity()).SaveUserRolesAndValidityTimes(userManager);
             return userManager;
         }
 
@@ -50,7 +39,7 @@ namespace LanraRio.Tests
             Assert.NotEqual("", storedPassword);
             Assert.DoesNotContain("secret", storedPassword);
 
-            var readBack = new UserManager { DataRepository = CreateDataRepository() };
+            var readBack = new UserManager { DataRepository = NewDataRepository(new Activity()) };
             Assert.Equal("rider@example.com", readBack.User.UserName);
             Assert.Equal("secret pass", readBack.User.Password);
             Assert.True(readBack.User.SavePassword);
@@ -60,7 +49,7 @@ namespace LanraRio.Tests
         [Fact]
         public void UnitAndSeparatorChangesAreSavedAndRaiseTheirEvents()
         {
-            var configuration = new Configuration { DataRepository = CreateDataRepository() };
+            var configuration = new Configuration { DataRepository = NewDataRepository(new Activity()) };
             var raised = new List<string>();
             configuration.Changed += () => raised.Add("Changed");
             configuration.AfrUnitChanged += () => raised.Add("Afr");
@@ -74,7 +63,7 @@ namespace LanraRio.Tests
             configuration.ChangeDecimalSeparatorType();
 
             Assert.Equal(new[] { "Changed", "Afr", "Changed", "Pressure", "Changed", "Temperature", "Changed", "Separator" }, raised);
-            var readBack = new Configuration { DataRepository = CreateDataRepository() };
+            var readBack = new Configuration { DataRepository = NewDataRepository(new Activity()) };
             Assert.Equal(AfrUnitType.AFR, readBack.AfrUnitType);
             Assert.Equal(PressureUnitType.psi, readBack.PressureUnitType);
             Assert.Equal(TemperatureUnitType.F, readBack.TemperatureUnitType);
@@ -97,9 +86,9 @@ namespace LanraRio.Tests
                 DataVersionType = BoardProgram.EngineLogDataVersionType,
                 Notes = "Dyno run" + Environment.NewLine + "second pull",
             };
-            CreateDataRepository().Files.SaveLogHeader(log);
+            NewDataRepository(new Activity()).Files.SaveLogHeader(log);
 
-            var logs = new LogsCollection { DataRepository = CreateDataRepository() };
+            var logs = new LogsCollection { DataRepository = NewDataRepository(new Activity()) };
 
             var listed = Assert.Single(logs.GetLogs());
             Assert.Equal(log.Id, listed.Id);
@@ -120,7 +109,7 @@ namespace LanraRio.Tests
         {
             SaveUser("rider@example.com", "secret pass", false);
 
-            var readBack = new UserManager { DataRepository = CreateDataRepository() };
+            var readBack = new UserManager { DataRepository = NewDataRepository(new Activity()) };
             Assert.Equal("rider@example.com", readBack.User.UserName);
             Assert.Equal("", readBack.User.Password);
             Assert.False(readBack.User.SavePassword);
@@ -130,7 +119,7 @@ namespace LanraRio.Tests
         [Fact]
         public void ConfigurationStartsMetricWithDotAndEachUnitTogglesBack()
         {
-            var configuration = new Configuration { DataRepository = CreateDataRepository() };
+            var configuration = new Configuration { DataRepository = NewDataRepository(new Activity()) };
             Assert.Equal(AfrUnitType.Lambda, configuration.AfrUnitType);
             Assert.Equal(PressureUnitType.kPa, configuration.PressureUnitType);
             Assert.Equal(TemperatureUnitType.C, configuration.TemperatureUnitType);
@@ -141,7 +130,7 @@ namespace LanraRio.Tests
             configuration.ChangeDecimalSeparatorType();
             configuration.ChangeDecimalSeparatorType();
 
-            var readBack = new Configuration { DataRepository = CreateDataRepository() };
+            var readBack = new Configuration { DataRepository = NewDataRepository(new Activity()) };
             Assert.Equal(PressureUnitType.kPa, readBack.PressureUnitType);
             Assert.Equal(DecimalSeparatorType.Dot, readBack.DecimalSeparatorType);
         }

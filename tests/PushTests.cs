@@ -1,14 +1,12 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.Runtime;
-using Android.Views;
-using Android.Widget;
 using CyraNor;
 using Xunit;
+using static LanraRio.Tests.TestHelpers;
 using Resources = CyraNor.Properties.Resources;
 
 namespace LanraRio.Tests
@@ -22,45 +20,19 @@ namespace LanraRio.Tests
     {
         public PushTests()
         {
-            StandIn.DataFolder = Path.Combine(Path.GetTempPath(), "LanraRioPushTests", Guid.NewGuid().ToString());
+            NewScreen();
             StandIn.NetworkConnected = false;
-            Screen.Reset();
-            lock (UiThread.Errors)
-                UiThread.Errors.Clear();
         }
 
-        /// <summary>What the app threw on the UI thread fails the test too.</summary>
         public void Dispose()
         {
-            Screen.Reset();
-            StandIn.NetworkConnected = true;
-            Assert.Empty(UiThread.Errors);
-        }
-
-        static LanraRioActivity Launch()
-        {
-            var activity = (LanraRioActivity)Screen.Launch(typeof(LanraRioActivity));
-            UiThread.WaitIdle();
-            return activity;
-        }
-
-        static string TextOf(View view)
-        {
-            var group = view as ViewGroup;
-            return group == null ? ((TextView)view).Text
-                : string.Join(" | ", Enumerable.Range(0, group.ChildCount).Select(i => TextOf(group.GetChildAt(i))));
+            EndScreen();
         }
 
         /// <summary>Taps the chat notifications action, presses OK on the app's answer and returns its message (On or Off).</summary>
         static string SwitchChatNotifications()
         {
-            UiThread.Invoke(() =>
-            {
-                var list = (ListView)Screen.Current.FindViewById(Resource.Id.actionsListView);
-                var position = Enumerable.Range(0, list.Count).First(i => TextOf(list.Adapter.GetView(i, null, list)).StartsWith(Resources.ViewUserActionNameChatNotifications));
-                list.PerformItemClick(null, position, position);
-            });
-            UiThread.WaitIdle();
+            PickItem(Resource.Id.actionsListView, Array.FindIndex(Items(Resource.Id.actionsListView), i => i.StartsWith(Resources.ViewUserActionNameChatNotifications)));
             var dialog = (AlertDialog)Screen.TopDialog;
             Assert.Equal(Resources.ViewUserActionChatNotificationsChangedTitle, dialog.Title);
             UiThread.Invoke(() => dialog.PressButton(DialogButtonType.Positive));

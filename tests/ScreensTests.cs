@@ -1,15 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using Android.App;
 using Android.Runtime;
-using Android.Views;
 using Android.Widget;
 using CyraNor;
 using Steema.TeeChart;
 using Xunit;
+using static LanraRio.Tests.TestHelpers;
 using Resources = CyraNor.Properties.Resources;
 
 namespace LanraRio.Tests
@@ -21,103 +19,20 @@ namespace LanraRio.Tests
     [Collection("Android")]
     public class ScreensTests : IClassFixture<ServerFixture>, IDisposable
     {
-        const string Password = "secret12";
-
         public ScreensTests(ServerFixture server)
         {
-            StandIn.DataFolder = ServerTests.NewFolder();
-            Screen.Reset();
-            lock (UiThread.Errors)
-                UiThread.Errors.Clear();
+            NewScreen();
         }
 
-        /// <summary>What the app threw on the UI thread fails the test too.</summary>
         public void Dispose()
         {
-            Screen.Reset();
-            StandIn.Bluetooth = null;
-            Assert.Empty(UiThread.Errors);
-        }
-
-        static LanraRioActivity Launch()
-        {
-            Screen.Launch(typeof(LanraRioActivity));
-            UiThread.WaitIdle();
-            return (LanraRioActivity)Screen.Current;
-        }
-
-        static T Find<T>(int id) where T : View
-        {
-            return UiThread.Invoke(() => (T)Screen.Current.FindViewById(id));
-        }
-
-        static string Text(int id)
-        {
-            return Find<TextView>(id).Text;
-        }
-
-        static void Type(int id, string text)
-        {
-            UiThread.Invoke(() => Find<EditText>(id).Text = text);
-        }
-
-        static void Tap(int id)
-        {
-            UiThread.Invoke(() => Find<View>(id).PerformClick());
-            UiThread.WaitIdle();
-        }
-
-        static void Until(Func<bool> condition)
-        {
-            ServerTests.Wait(condition, "the screen");
-        }
-
-        /// <summary>Picks the item of the dialog on top that starts with the text.</summary>
-        static void Pick(string item)
-        {
-            Until(() => Screen.TopDialog is AlertDialog);
-            var dialog = (AlertDialog)Screen.TopDialog;
-            UiThread.Invoke(() => dialog.PickItem(Array.FindIndex(dialog.Items, i => i.StartsWith(item))));
-            UiThread.WaitIdle();
-        }
-
-        static object Field(object o, string name)
-        {
-            return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
-        }
-
-        /// <summary>A phone engine log of 50 packets with the RPM 3000 in each, placed as a download leaves it.</summary>
-        static Log PlacePhoneLog()
-        {
-            var log = new Log
-            {
-                Vin = "VIN456789012", EngineNumber = "E1234567", SerialNumber = "0011223344",
-                Ticks = new DateTime(2024, 5, 6, 7, 8, 0).Ticks, ValuePacketsCount = 50,
-                SpeedType = LogSpeedType.Normal, EcuType = LogEcuType.Siemens, Type = LogType.Engine,
-                DataVersionType = LogDataVersionType.StatusBytesFormat_9,
-            };
-            var data = new byte[log.SizeBytes];
-            for (int i = 0; i < data.Length; i += 46)
-            {
-                data[i + 6] = 3000 % 256;
-                data[i + 7] = 3000 / 256;
-            }
-            Directory.CreateDirectory(Path.Combine(StandIn.FilesFolder, "logHeaders"));
-            File.WriteAllText(Path.Combine(StandIn.FilesFolder, "logHeaders", log.FileName), log.SerializedLogHeader);
-            Directory.CreateDirectory(Path.Combine(StandIn.FilesFolder, "logData"));
-            File.WriteAllBytes(Path.Combine(StandIn.FilesFolder, "logData", log.FileName), data);
-            return log;
+            EndScreen();
         }
 
         static void OpenLogCommand(string command)
         {
-            UiThread.Invoke(() => Find<ListView>(Resource.Id.logsListView).PerformItemClick(null, 0, 0));
+            PickItem(Resource.Id.logsListView, 0);
             Pick(command);
-        }
-
-        static string NewUserName()
-        {
-            return Guid.NewGuid().ToString("N").Substring(0, 10) + "@example.com";
         }
 
         [Fact]
@@ -125,12 +40,8 @@ namespace LanraRio.Tests
         {
             // The account is made from another phone, as the register form makes it.
             var userName = NewUserName();
-            var phone = new Phone(ServerTests.NewFolder());
-            var registered = new ManualResetEventSlim();
-            phone.UserManager.RegisterSuccess += registered.Set;
-            phone.UserManager.Register(new UserWithRoles { UserName = userName, Password = Password, SavePassword = true });
-            Assert.True(registered.Wait(15000));
-            StandIn.DataFolder = ServerTests.NewFolder();
+            RegisteredPhone(userName);
+            StandIn.DataFolder = NewFolder();
             Launch();
             Tap(Resource.Id.account);
             Until(() => Screen.Current is SignInActivity);
@@ -200,10 +111,7 @@ namespace LanraRio.Tests
         public void LambdaCalibrationShowsTheErrorForTextThenSavesAGoodPair()
         {
             Launch();
-            var actions = Find<ListView>(Resource.Id.actionsListView);
-            UiThread.Invoke(() => actions.PerformItemClick(null, Enumerable.Range(0, actions.Count)
-                .First(i => ((TextView)actions.Adapter.GetView(i, null, actions)).Text == Resources.ViewUserActionNameConfiguration), 0));
-            Pick(Resources.ViewUserActionNameLambdaCalibration);
+            RunConfigurationAction(Resources.ViewUserActionNameLambdaCalibration);
             Until(() => Screen.Current is LambdaCalibrationActivity);
 
             Type(Resource.Id.lambdaCalibrationValueA, "x1");
@@ -223,16 +131,12 @@ namespace LanraRio.Tests
         [Fact]
         public void JetNozzleTiltChoiceReachesTheBoard()
         {
-            var packets = ServerTests.NewFolder() + ".bin";
-            Directory.CreateDirectory(Path.GetDirectoryName(packets));
-            File.WriteAllBytes(packets, new byte[46]);
-            using (var boardProcess = new StandInProcess("Board", "--ecu 1 --packets \"" + packets + "\""))
+            using (var boardProcess = PairedBoard(new byte[46]))
             {
-                StandIn.Bluetooth = "LanraRio=127.0.0.1:" + boardProcess.Address;
                 var main = Launch();
                 var controller = LanraRioActivity.GetController();
-                var board = (Board)Field(controller, "board");
-                ((IBoardBluetoothConnector)Field(controller, "boardConnector")).Connect();
+                var board = (Board)Field(controller, "board").GetValue(controller);
+                ((IBoardBluetoothConnector)Field(controller, "boardConnector").GetValue(controller)).Connect();
                 Until(() => board.IsConnected);
 
                 UiThread.Invoke(main.ShowJetNozzleTiltView);
@@ -252,7 +156,7 @@ namespace LanraRio.Tests
         [Fact]
         public void LogNotesAreKeptInTheLogHeader()
         {
-            var log = PlacePhoneLog();
+            var log = PlacePhoneLog(3000);
             Launch();
             OpenLogCommand(Resources.ViewLogCommandAddNotesBeforeUpload);
             Until(() => Screen.Current is LogNotesActivity);
@@ -270,7 +174,7 @@ namespace LanraRio.Tests
         [Fact]
         public void AfrChartShowsEveryTenthPointOfTheLogAgainstTime()
         {
-            PlacePhoneLog();
+            PlacePhoneLog(3000);
             Launch();
             OpenLogCommand(Resources.ViewLogCommandShowAfrChart);
             Until(() => Screen.Current is AfrChartActivity);

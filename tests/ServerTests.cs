@@ -1,193 +1,16 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
-using Android.App;
 using Android.Locations;
 using Android.Runtime;
 using CyraNor;
 using Xunit;
+using static LanraRio.Tests.TestHelpers;
 
 namespace LanraRio.Tests
 {
-    /// <summary>
-    /// A stand-in console program (stubs/&lt;project&gt;, this build's configuration) run under Mono as a
-    /// child process: its output lines are kept, commands are typed on its stdin, Dispose kills it.
-    /// </summary>
-    public sealed class StandInProcess : IDisposable
-    {
-        readonly Process process;
-        readonly List<string> lines = new List<string>();
-
-        public StandInProcess(string project, string arguments)
-        {
-            var folder = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(folder.FullName, "stubs", project)))
-                folder = folder.Parent;
-            var configuration = typeof(StandInProcess).Assembly.GetCustomAttribute<AssemblyConfigurationAttribute>().Configuration;
-            var exe = Path.Combine(folder.FullName, "stubs", project, "bin", configuration, "net48", project + ".exe");
-            process = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + arguments)
-            {
-                UseShellExecute = false,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-            });
-            new Thread(() =>
-            {
-                string line;
-                while ((line = process.StandardOutput.ReadLine()) != null)
-                    lock (lines)
-                        lines.Add(line);
-            }) { IsBackground = true }.Start();
-            ServerTests.Wait(() => Lines.Length > 0, project + " listening");
-        }
-
-        public string[] Lines { get { lock (lines) return lines.ToArray(); } }
-
-        /// <summary>The port or URL its first line ("listening ...") gives.</summary>
-        public string Address { get { return Lines[0].Substring("listening ".Length); } }
-
-        public void Type(string command)
-        {
-            process.StandardInput.WriteLine(command);
-            process.StandardInput.Flush();
-        }
-
-        public void Dispose()
-        {
-            if (!process.HasExited)
-                process.Kill();
-            process.WaitForExit();
-            process.Dispose();
-        }
-    }
-
-    /// <summary>The server stand-in on a free port; the app finds it through LANRARIO_SERVER_URL.</summary>
-    public sealed class ServerFixture : IDisposable
-    {
-        public readonly string LogsFolder = ServerTests.NewFolder();
-        public readonly StandInProcess Process;
-
-        public ServerFixture()
-        {
-            Process = new StandInProcess("LanraRioServer", "0 \"" + LogsFolder + "\"");
-            Environment.SetEnvironmentVariable("LANRARIO_SERVER_URL", Process.Address);
-        }
-
-        public void Dispose()
-        {
-            Process.Dispose();
-        }
-    }
-
-    /// <summary>
-    /// One phone with a data folder of its own: the model objects made and joined as
-    /// Controller.CreateModelObjects and PassModelObjectsReferences make and join them (the banks and
-    /// user actions, which only the view uses, left out). It stands where LanraRioActivity stands:
-    /// the context the objects are made from and the GCM service, here never registered.
-    /// </summary>
-    public class Phone : Activity, IGcmService
-    {
-        public readonly AndroidDataRepository DataRepository;
-        public readonly Configuration Configuration = new Configuration();
-        public readonly BoardBluetoothConnector BoardConnector = new BoardBluetoothConnector
-        {
-            DeviceName = "LanraRio",
-            DefaultTimeout = 3000,
-            BluetoothAdapter = Android.Bluetooth.BluetoothAdapter.DefaultAdapter,
-        };
-        public readonly Board Board = new Board();
-        public readonly EngineValuesCollection EngineValues = new EngineValuesCollection();
-        public readonly EngineStatusInquirer EngineStatusInquirer = new EngineStatusInquirer { Interval = 400 };
-        public readonly ServerConnector ServerConnector = new ServerConnector();
-        public readonly LogsCollection Logs = new LogsCollection();
-        public readonly AndroidInternetConnection InternetConnection;
-        public readonly Server Server = new Server();
-        public readonly UserManager UserManager = new UserManager();
-        public readonly LocationManager LocationManager;
-        public readonly OnlineLocationInquirer OnlineLocationInquirer;
-        public readonly RemoteDevicesManager RemoteDevicesManager = new RemoteDevicesManager();
-        public readonly OnlineLogManager OnlineLogManager = new OnlineLogManager();
-        public readonly ClientMessagesManager Messages = new ClientMessagesManager();
-        public readonly PushManager PushManager = new PushManager();
-
-        public readonly string DataFolder;
-
-        public Phone(string dataFolder)
-        {
-            StandIn.DataFolder = DataFolder = dataFolder;
-            DataRepository = new AndroidDataRepository
-            {
-                AssetManager = Assets,
-                SharedPreferences = GetSharedPreferences("LanraRio", 0),
-                RootFolderPath = FilesDir.AbsolutePath,
-            };
-            InternetConnection = new AndroidInternetConnection { ConnectivityManager = (Android.Net.ConnectivityManager)GetSystemService(ConnectivityService) };
-            LocationManager = (LocationManager)GetSystemService(LocationService);
-            OnlineLocationInquirer = new OnlineLocationInquirer(LocationManager);
-            PushManager.GcmService = this;
-
-            Configuration.DataRepository = DataRepository;
-            Configuration.PushManager = PushManager;
-            BoardProgram.DataRepository = DataRepository;
-            Board.Connector = BoardConnector;
-            Board.UserManager = UserManager;
-            Board.RemoteDevicesManager = RemoteDevicesManager;
-            EngineValues.DataRepository = DataRepository;
-            EngineValues.Configuration = Configuration;
-            EngineValues.Board = Board;
-            EngineStatusInquirer.Board = Board;
-            EngineStatusInquirer.Values = EngineValues;
-            EngineStatusInquirer.Configuration = Configuration;
-            ServerConnector.Board = Board;
-            ServerConnector.EngineStatusInquirer = EngineStatusInquirer;
-            ServerConnector.Server = Server;
-            ServerConnector.UserManager = UserManager;
-            ServerConnector.OnlineLocationInquirer = OnlineLocationInquirer;
-            ServerConnector.OnlineLogManager = OnlineLogManager;
-            ServerConnector.RemoteDevicesManager = RemoteDevicesManager;
-            ServerConnector.MessagesManager = Messages;
-            Logs.DataRepository = DataRepository;
-            Logs.Board = Board;
-            Logs.UserManager = UserManager;
-            Logs.Server = Server;
-            Logs.Configuration = Configuration;
-            Server.InternetConnection = InternetConnection;
-            UserManager.DataRepository = DataRepository;
-            UserManager.Server = Server;
-            UserManager.Configuration = Configuration;
-            OnlineLocationInquirer.ServerConnector = ServerConnector;
-            OnlineLocationInquirer.UserManager = UserManager;
-            OnlineLocationInquirer.Configuration = Configuration;
-            OnlineLocationInquirer.InternetConnection = InternetConnection;
-            OnlineLogManager.ServerConnector = ServerConnector;
-            OnlineLogManager.EngineStatusInquirer = EngineStatusInquirer;
-            OnlineLogManager.Board = Board;
-            OnlineLogManager.UserManager = UserManager;
-            Messages.Database = DataRepository.Files;
-            Messages.RemoteDevicesManager = RemoteDevicesManager;
-            Messages.UserManager = UserManager;
-            PushManager.Configuration = Configuration;
-        }
-
-        public string UserName { get { return UserManager.User.UserName; } }
-
-        public void Close()
-        {
-            OnlineLocationInquirer.Stop();
-            OnlineLogManager.Stop();
-            Board.Disconnect();
-        }
-
-        public string GetRegistrationId() { return ""; }
-        public bool IsRegistered() { return false; }
-        public void Register() { }
-        public void Unregister() { }
-    }
-
     /// <summary>
     /// The server jobs (issue 5) through the app's own objects against the server stand-in. Jobs
     /// behind the role check begin at the call the check makes when it passes; no role is granted.
@@ -195,8 +18,6 @@ namespace LanraRio.Tests
     [Collection("Android")]
     public class ServerTests : IClassFixture<ServerFixture>, IDisposable
     {
-        const int Timeout = 15000;
-        const string Password = "secret12";
         readonly ServerFixture server;
         readonly List<Phone> phones = new List<Phone>();
         StandInProcess board;
@@ -215,29 +36,6 @@ namespace LanraRio.Tests
                 board.Dispose();
         }
 
-        public static string NewFolder()
-        {
-            return Path.Combine(Path.GetTempPath(), "LanraRioServerTests", Guid.NewGuid().ToString("N"));
-        }
-
-        public static void Wait(Func<bool> condition, string what)
-        {
-            var deadline = DateTime.UtcNow.AddMilliseconds(Timeout);
-            while (!condition() && DateTime.UtcNow < deadline)
-                Thread.Sleep(50);
-            Assert.True(condition(), "waited for " + what);
-        }
-
-        static string NewUserName()
-        {
-            return Guid.NewGuid().ToString("N").Substring(0, 10) + "@example.com";
-        }
-
-        static FieldInfo Field(object o, string name)
-        {
-            return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
-        }
-
         Phone NewPhone(string dataFolder = null)
         {
             var phone = new Phone(dataFolder ?? NewFolder());
@@ -245,14 +43,11 @@ namespace LanraRio.Tests
             return phone;
         }
 
-        // As the register form does; registering leaves the user saved and signed in.
+        // A registered phone, closed with the others.
         Phone SignedInPhone()
         {
-            var phone = NewPhone();
-            var registered = new ManualResetEventSlim();
-            phone.UserManager.RegisterSuccess += registered.Set;
-            phone.UserManager.Register(new UserWithRoles { UserName = NewUserName(), Password = Password, SavePassword = true });
-            Assert.True(registered.Wait(Timeout), "registered");
+            var phone = RegisteredPhone(NewUserName());
+            phones.Add(phone);
             return phone;
         }
 
@@ -263,7 +58,7 @@ namespace LanraRio.Tests
             phone.UserManager.SignInSuccess += done.Set;
             phone.UserManager.SignInFailed += refused => { failed = refused; done.Set(); };
             phone.UserManager.SignIn(user);
-            Assert.True(done.Wait(Timeout), "signed in or refused");
+            Assert.True(done.Wait(WaitTimeout), "signed in or refused");
             return failed;
         }
 
@@ -287,11 +82,7 @@ namespace LanraRio.Tests
         // goes once its role check passes (the connector's Connect).
         Phone PhoneWithBoard(byte[] packets)
         {
-            var packetsFile = NewFolder() + ".bin";
-            Directory.CreateDirectory(Path.GetDirectoryName(packetsFile));
-            File.WriteAllBytes(packetsFile, packets);
-            board = new StandInProcess("Board", "--ecu 1 --packets \"" + packetsFile + "\"");
-            StandIn.Bluetooth = "LanraRio=127.0.0.1:" + board.Address;
+            board = PairedBoard(packets);
             var phone = SignedInPhone();
             phone.BoardConnector.Connect();
             Wait(() => phone.EngineStatusInquirer.GetEngineValuesAnswer() != null, "engine values from the board");
@@ -317,7 +108,7 @@ namespace LanraRio.Tests
             other.UserManager.RegisterFailed += user => refused.Set();
             other.UserManager.Register(new UserWithRoles { UserName = phone.UserName.ToUpperInvariant(), Password = "another1", SavePassword = true });
 
-            Assert.True(refused.Wait(Timeout));
+            Assert.True(refused.Wait(WaitTimeout));
             Assert.Contains("already taken", fault);
             Assert.False(other.UserManager.UserAvailable);
         }
@@ -355,7 +146,7 @@ namespace LanraRio.Tests
 
             phone.Board.Connect();
 
-            Assert.True(answered.Wait(Timeout));
+            Assert.True(answered.Wait(WaitTimeout));
             Assert.True(verifiedWithServer);
             Assert.False(phone.Board.IsConnected);
         }
@@ -386,7 +177,7 @@ namespace LanraRio.Tests
 
             phone.Logs.UploadLogToServer(log);
 
-            Assert.True(changed.Wait(Timeout));
+            Assert.True(changed.Wait(WaitTimeout));
             Assert.Equal(new[] {
                 "ViewLogCommandUploadToServerSendingDataProgressMessage of the request",
                 "ViewLogCommandUploadToServerProcessingDataProgressMessage",
@@ -465,9 +256,9 @@ namespace LanraRio.Tests
             Wait(() => phone.RemoteDevicesManager.GetMyself() != null, "the device known to the server");
 
             server.Process.Type("cleardtc " + phone.UserName);
-            Assert.True(cleared.Wait(Timeout), "DTC cleared");
+            Assert.True(cleared.Wait(WaitTimeout), "DTC cleared");
             server.Process.Type("keepcleareddtc " + phone.UserName + " on");
-            Assert.True(keepClearedChanged.Wait(Timeout), "keep-cleared DTC changed");
+            Assert.True(keepClearedChanged.Wait(WaitTimeout), "keep-cleared DTC changed");
 
             Assert.True(phone.Board.KeepClearedDTC);
             Assert.Contains(board.Lines, line => line.StartsWith("i# -> "));
@@ -489,7 +280,7 @@ namespace LanraRio.Tests
             phone.Logs.UploadLogToServerThread(log);
             phone.Board.Connect();
 
-            Assert.True(answered.Wait(Timeout));
+            Assert.True(answered.Wait(WaitTimeout));
             Assert.False(verifiedWithServer);
             Assert.Equal(2, required);
             Assert.False(log.UploadedToServer);
@@ -512,7 +303,7 @@ namespace LanraRio.Tests
             bool? verifiedWithServer = null;
             var answered = new ManualResetEventSlim();
             restarted.UserManager.VerifyRoleWithServer(RoleName.Authorized, (inRole, verified) => { verifiedWithServer = verified; answered.Set(); });
-            Assert.True(answered.Wait(Timeout));
+            Assert.True(answered.Wait(WaitTimeout));
             Assert.True(verifiedWithServer);
         }
 

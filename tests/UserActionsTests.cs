@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading;
-using Android.App;
-using Android.Content;
-using Android.Locations;
 using Android.Runtime;
 using CyraNor;
 using Xunit;
+using static LanraRio.Tests.TestHelpers;
 using Resources = CyraNor.Properties.Resources;
 
 namespace LanraRio.Tests
@@ -17,7 +14,7 @@ namespace LanraRio.Tests
     /// UserActionsCollection's rules through the model objects joined as Controller joins them: a user
     /// with no role, a phone without network. Nothing grants a role.
     /// </summary>
-    [Collection("StandIn")]
+    [Collection("Android")]
     public class UserActionsTests : IDisposable
     {
         readonly Configuration configuration;
@@ -27,42 +24,17 @@ namespace LanraRio.Tests
 
         public UserActionsTests()
         {
-            StandIn.DataFolder = Path.Combine(Path.GetTempPath(), "LanraRioUserActionsTests", Guid.NewGuid().ToString());
             StandIn.NetworkConnected = false;
 
-            var context = new Activity();
-            var dataRepository = new AndroidDataRepository
-            {
-                AssetManager = context.Assets,
-                SharedPreferences = context.GetSharedPreferences("LanraRio", 0),
-                RootFolderPath = context.FilesDir.AbsolutePath,
-            };
-            configuration = new Configuration();
-            var board = new Board();
-            server = new Server();
-            var userManager = new UserManager();
+            var phone = new Phone(NewFolder());
+            configuration = phone.Configuration;
+            server = phone.Server;
             userActions = new UserActionsCollection();
-            var onlineLocationInquirer = new OnlineLocationInquirer((LocationManager)context.GetSystemService(Context.LocationService));
-            var onlineLogManager = new OnlineLogManager();
-
-            configuration.DataRepository = dataRepository;
-            board.UserManager = userManager;
-            server.InternetConnection = new AndroidInternetConnection
-            {
-                ConnectivityManager = (Android.Net.ConnectivityManager)context.GetSystemService(Context.ConnectivityService)
-            };
-            userManager.DataRepository = dataRepository;
-            userManager.Server = server;
-            userManager.Configuration = configuration;
-            userActions.UserManager = userManager;
-            userActions.Board = board;
+            userActions.UserManager = phone.UserManager;
+            userActions.Board = phone.Board;
             userActions.Configuration = configuration;
-            userActions.OnlineLocationInquirer = onlineLocationInquirer;
-            userActions.OnlineLogManager = onlineLogManager;
-            onlineLocationInquirer.UserManager = userManager;
-            onlineLocationInquirer.Configuration = configuration;
-            onlineLogManager.Board = board;
-            onlineLogManager.UserManager = userManager;
+            userActions.OnlineLocationInquirer = phone.OnlineLocationInquirer;
+            userActions.OnlineLogManager = phone.OnlineLogManager;
 
             userActions.Run += a => Raised("Run " + a.Type);
             userActions.NoRoleToRun += (a, verified) => Raised("NoRoleToRun " + a.Type + " " + verified);
