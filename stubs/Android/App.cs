@@ -16,7 +16,6 @@ namespace Android.App
 	public enum Result
 	{
 		Canceled = 0,
-		FirstUser = 1,
 		Ok = -1,
 	}
 
@@ -76,26 +75,16 @@ namespace Android.App
 		public bool IsFinishing { get; private set; }
 		public string Title { get; set; }
 		public Window Window { get { return window ?? (window = new Window()); } }
-		public LayoutInflater LayoutInflater { get { return LayoutInflater.From(this); } }
-		public MenuInflater MenuInflater { get { return new MenuInflater(this); } }
 
 		/// <summary>Stand-in: the root view of SetContentView.</summary>
 		public View ContentView { get { return contentView; } }
 
-		/// <summary>Stand-in: the options menu, filled by OnCreateOptionsMenu when the activity first resumes.</summary>
-		public IMenu OptionsMenu { get; private set; }
-
 		protected virtual void OnCreate(Bundle savedInstanceState) { }
 		protected virtual void OnStart() { }
-		protected virtual void OnRestart() { }
-		protected virtual void OnResume() { }
-		protected virtual void OnPause() { }
 		protected virtual void OnStop() { }
 		protected virtual void OnDestroy() { }
 		protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
 		public virtual void OnConfigurationChanged(Configuration newConfig) { }
-		public virtual bool OnCreateOptionsMenu(IMenu menu) { return true; }
-		public virtual bool OnOptionsItemSelected(IMenuItem item) { return false; }
 
 		public virtual void OnBackPressed()
 		{
@@ -104,7 +93,7 @@ namespace Android.App
 
 		public virtual void SetContentView(int layoutResID)
 		{
-			SetContentView(LayoutInflater.Inflate(layoutResID, null));
+			SetContentView(LayoutInflater.From(this).Inflate(layoutResID, null, false));
 		}
 
 		public virtual void SetContentView(View view)
@@ -147,7 +136,7 @@ namespace Android.App
 			resultData = data;
 		}
 
-		public override void StartActivity(Intent intent)
+		public void StartActivity(Intent intent)
 		{
 			UiThread.Post(() => StartNow(this, intent, -1));
 		}
@@ -193,25 +182,15 @@ namespace Android.App
 
 		void Resume()
 		{
-			if (state == State.Stopped) {
-				OnRestart();
+			if (state == State.Stopped)
 				OnStart();
-			}
-			OnResume();
 			state = State.Resumed;
-			if (OptionsMenu == null) {
-				var menu = new Menu(this);
-				if (OnCreateOptionsMenu(menu))
-					OptionsMenu = menu;
-			}
 		}
 
 		void Pause()
 		{
-			if (state == State.Resumed || state == State.Created) {
-				OnPause();
+			if (state == State.Resumed || state == State.Created)
 				state = State.Paused;
-			}
 		}
 
 		void Stop()
@@ -252,18 +231,12 @@ namespace Android.App
 
 	public abstract partial class Service : ContextWrapper
 	{
-		public virtual void OnCreate() { }
-		public virtual void OnDestroy() { }
-
 		internal virtual void Start(Intent intent) { }
 	}
 
 	/// <summary>Handles each started intent in turn on a worker thread.</summary>
 	public abstract partial class IntentService : Service
 	{
-		protected IntentService() { }
-		protected IntentService(string name) { }
-
 		protected abstract void OnHandleIntent(Intent intent);
 
 		internal override void Start(Intent intent)
@@ -280,15 +253,13 @@ namespace Android.App
 	}
 
 	/// <summary>A dialog; showing and dismissing it is recorded on the Screen.</summary>
-	public partial class Dialog : Java.Lang.Object, IDialogInterface
+	public partial class Dialog : Java.Lang.Object
 	{
 		public Dialog(Context context)
 		{
-			Context = context;
 			Cancelable = true;
 		}
 
-		public Context Context { get; private set; }
 		public bool IsShowing { get; private set; }
 		/// <summary>Stand-in: the title set.</summary>
 		public string Title { get; private set; }
@@ -334,7 +305,7 @@ namespace Android.App
 		}
 	}
 
-	/// <summary>A dialog with a message, up to three buttons and a list of items; the host presses them with PressButton and PickItem.</summary>
+	/// <summary>A dialog with a message, up to two buttons and a list of items; the host presses them with PressButton and PickItem.</summary>
 	public partial class AlertDialog : Dialog
 	{
 		readonly Dictionary<DialogButtonType, Tuple<string, EventHandler<DialogClickEventArgs>>> buttons = new Dictionary<DialogButtonType, Tuple<string, EventHandler<DialogClickEventArgs>>>();
@@ -394,7 +365,7 @@ namespace Android.App
 				text += " | " + Message;
 			foreach (var item in Items.Select((t, i) => "\n  " + i + ". " + t))
 				text += item;
-			foreach (var which in new[] { DialogButtonType.Positive, DialogButtonType.Neutral, DialogButtonType.Negative })
+			foreach (var which in new[] { DialogButtonType.Positive, DialogButtonType.Negative })
 				if (ButtonText(which) != null)
 					text += " [" + ButtonText(which) + "]";
 			return text;
@@ -411,7 +382,6 @@ namespace Android.App
 
 			public Builder SetTitle(string title) { dialog.SetTitle(title); return this; }
 			public Builder SetMessage(string message) { dialog.SetMessage(message); return this; }
-			public Builder SetCancelable(bool cancelable) { dialog.SetCancelable(cancelable); return this; }
 
 			Builder Button(DialogButtonType which, string text, EventHandler<DialogClickEventArgs> handler)
 			{
@@ -436,11 +406,6 @@ namespace Android.App
 				return this;
 			}
 
-			public AlertDialog Create()
-			{
-				return dialog;
-			}
-
 			public AlertDialog Show()
 			{
 				dialog.Show();
@@ -463,8 +428,6 @@ namespace Android.App
 
 		public bool Indeterminate { get; set; }
 		public int Max { get; set; }
-		/// <summary>Stand-in: the style set.</summary>
-		public ProgressDialogStyle ProgressStyle { get; private set; }
 
 		public int Progress {
 			get { return progress; }
@@ -473,7 +436,6 @@ namespace Android.App
 
 		public void SetProgressStyle(ProgressDialogStyle style)
 		{
-			ProgressStyle = style;
 		}
 
 		public void IncrementProgressBy(int diff)
@@ -490,10 +452,8 @@ namespace Android.App
 	[Flags]
 	public enum NotificationDefaults
 	{
-		All = -1,
 		Sound = 1,
 		Vibrate = 2,
-		Lights = 4,
 	}
 
 	[Flags]
@@ -506,7 +466,6 @@ namespace Android.App
 	[Flags]
 	public enum PendingIntentFlags
 	{
-		UpdateCurrent = 134217728,
 	}
 
 	public sealed partial class PendingIntent : Java.Lang.Object
@@ -570,9 +529,7 @@ namespace Android.Media
 {
 	public enum RingtoneType
 	{
-		Ringtone = 1,
 		Notification = 2,
-		Alarm = 4,
 	}
 
 	public partial class RingtoneManager : Java.Lang.Object

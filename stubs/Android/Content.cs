@@ -56,35 +56,23 @@ namespace Android.Content
 			var values = new string[attrs.Length];
 			for (int i = 0; i < attrs.Length; i++) {
 				var name = ResourceTable.NameOf("Attribute", attrs[i]);
-				var custom = set as AttributeSet;
-				values[i] = name == null || set == null ? null : custom != null ? custom.Custom(name) : set.GetAttributeValue(null, name);
+				values[i] = name == null || set == null ? null : ((AttributeSet)set).Custom(name);
 			}
 			return new TypedArray(values);
 		}
 
-		public virtual void StartActivity(Intent intent)
-		{
-			UiThread.Post(() => Activity.StartNow(null, intent, -1));
-		}
-
-		/// <summary>Creates the service on first start (OnCreate), then hands it the intent.</summary>
-		public virtual ComponentName StartService(Intent service)
+		/// <summary>Creates the service on first start, then hands it the intent.</summary>
+		public virtual void StartService(Intent service)
 		{
 			UiThread.Post(() => {
 				Service instance;
-				bool created = false;
 				lock (services) {
-					if (!services.TryGetValue(service.ComponentType, out instance)) {
+					if (!services.TryGetValue(service.ComponentType, out instance))
 						services[service.ComponentType] = instance = (Service)Activator.CreateInstance(service.ComponentType);
-						created = true;
-					}
 				}
 				Screen.Write("service: " + service.ComponentType.Name + (service.Action != null ? " " + service.Action : ""));
-				if (created)
-					instance.OnCreate();
 				instance.Start(service);
 			});
-			return new ComponentName(service.ComponentType.Namespace, service.ComponentType.FullName);
 		}
 
 		public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
@@ -100,13 +88,8 @@ namespace Android.Content
 				receivers.RemoveAll(r => r.Item1 == receiver);
 		}
 
-		/// <summary>Delivers the intent on the UI thread to every registered receiver whose filter has its action.</summary>
+		/// <summary>Delivers the intent on the UI thread to every registered receiver whose filter has its action, and to the declared ones.</summary>
 		public virtual void SendBroadcast(Intent intent)
-		{
-			Broadcast(intent);
-		}
-
-		internal static void Broadcast(Intent intent)
 		{
 			List<Tuple<BroadcastReceiver, IntentFilter, Context>> matching;
 			lock (receivers)
@@ -127,22 +110,9 @@ namespace Android.Content
 	{
 	}
 
-	public sealed partial class ComponentName : Java.Lang.Object
-	{
-		public ComponentName(string pkg, string cls)
-		{
-			PackageName = pkg;
-			ClassName = cls;
-		}
-
-		public string PackageName { get; private set; }
-		public string ClassName { get; private set; }
-	}
-
 	public partial class Intent : Java.Lang.Object
 	{
 		public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
-		public const string ActionMain = "android.intent.action.MAIN";
 
 		Bundle extras;
 
@@ -163,12 +133,6 @@ namespace Android.Content
 
 		public string Action { get; set; }
 
-		public Intent SetAction(string action)
-		{
-			Action = action;
-			return this;
-		}
-
 		/// <summary>A copy of the extras, or null when there are none.</summary>
 		public Bundle Extras { get { return extras == null ? null : new Bundle(extras); } }
 
@@ -182,39 +146,26 @@ namespace Android.Content
 
 		public Intent PutExtra(string name, int value) { return Put(name, value); }
 		public Intent PutExtra(string name, float value) { return Put(name, value); }
-		public Intent PutExtra(string name, bool value) { return Put(name, value); }
 		public Intent PutExtra(string name, string value) { return Put(name, value); }
 
 		public bool HasExtra(string name) { return extras != null && extras.ContainsKey(name); }
 		public int GetIntExtra(string name, int defaultValue) { return extras == null ? defaultValue : extras.GetInt(name, defaultValue); }
 		public float GetFloatExtra(string name, float defaultValue) { return extras == null ? defaultValue : extras.GetFloat(name, defaultValue); }
 		public string GetStringExtra(string name) { return extras == null ? null : extras.GetString(name); }
-
-		public override string ToString()
-		{
-			return "Intent { " + (Action != null ? "act=" + Action + " " : "") + (ComponentType != null ? "cmp=" + ComponentType.FullName + " " : "") + "}";
-		}
 	}
 
 	public partial class IntentFilter : Java.Lang.Object
 	{
-		readonly List<string> actions = new List<string>();
-
-		public IntentFilter() { }
+		readonly string action;
 
 		public IntentFilter(string action)
 		{
-			actions.Add(action);
-		}
-
-		public void AddAction(string action)
-		{
-			actions.Add(action);
+			this.action = action;
 		}
 
 		public bool HasAction(string action)
 		{
-			return actions.Contains(action);
+			return this.action == action;
 		}
 	}
 
@@ -226,8 +177,6 @@ namespace Android.Content
 	[AttributeUsage(AttributeTargets.Class)]
 	public partial class BroadcastReceiverAttribute : Attribute
 	{
-		public bool Enabled { get; set; }
-		public bool Exported { get; set; }
 		public string Permission { get; set; }
 	}
 
@@ -357,17 +306,10 @@ namespace Android.Content
 		}
 	}
 
-	public partial interface IDialogInterface
-	{
-		void Cancel();
-		void Dismiss();
-	}
-
 	public enum DialogButtonType
 	{
 		Positive = -1,
 		Negative = -2,
-		Neutral = -3,
 	}
 
 	public partial class DialogClickEventArgs : EventArgs
@@ -419,7 +361,6 @@ namespace Android.OS
 		public Java.Lang.Object Get(string key) { object value; return Java.Lang.Boxed.Box(map.TryGetValue(key, out value) ? value : null); }
 		public int GetInt(string key) { return Get(key, 0); }
 		public int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
-		public float GetFloat(string key) { return Get(key, 0f); }
 		public float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
 		public string GetString(string key) { return Get<string>(key, null); }
 	}
@@ -433,12 +374,9 @@ namespace Android.OS
 
 namespace Android.Text
 {
+	/// <summary>Named by no caller: RegisterActivity's "using Android.Text;" needs the namespace.</summary>
 	[Flags]
 	public enum InputTypes
 	{
-		ClassText = 1,
-		ClassNumber = 2,
-		NumberFlagDecimal = 8192,
-		TextVariationPassword = 128,
 	}
 }

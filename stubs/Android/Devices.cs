@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
@@ -14,11 +15,10 @@ namespace Android.Bluetooth
 	{
 		static readonly BluetoothAdapter instance = new BluetoothAdapter();
 
-		/// <summary>Null when StandIn.BluetoothAvailable is false.</summary>
-		public static BluetoothAdapter DefaultAdapter { get { return StandIn.BluetoothAvailable ? instance : null; } }
+		public static BluetoothAdapter DefaultAdapter { get { return instance; } }
 
-		public bool IsEnabled { get { return StandIn.BluetoothEnabled; } }
-		public bool IsDiscovering { get; private set; }
+		public bool IsEnabled { get { return true; } }
+		public bool IsDiscovering { get { return false; } }
 
 		/// <summary>From StandIn.Bluetooth: "Name=host:port" separated by ';'.</summary>
 		public ICollection<BluetoothDevice> BondedDevices {
@@ -36,7 +36,6 @@ namespace Android.Bluetooth
 
 		public bool CancelDiscovery()
 		{
-			IsDiscovering = false;
 			return true;
 		}
 	}
@@ -118,8 +117,7 @@ namespace Android.Bluetooth
 					return;
 				linkEnded = true;
 			}
-			var intent = new Intent(BluetoothDevice.ActionAclDisconnected);
-			Context.Broadcast(intent);
+			Application.Context.SendBroadcast(new Intent(BluetoothDevice.ActionAclDisconnected));
 		}
 
 		partial class SocketStream : Stream
@@ -194,26 +192,23 @@ namespace Android.Net
 		public bool IsConnected { get { return true; } }
 	}
 
-	public abstract partial class Uri : Java.Lang.Object
+	public sealed partial class Uri : Java.Lang.Object
 	{
-		public static Uri Parse(string uriString)
+		readonly string text;
+
+		Uri(string text)
 		{
-			return new StringUri(uriString);
+			this.text = text;
 		}
 
-		sealed partial class StringUri : Uri
+		public static Uri Parse(string uriString)
 		{
-			readonly string text;
+			return new Uri(uriString);
+		}
 
-			internal StringUri(string text)
-			{
-				this.text = text;
-			}
-
-			public override string ToString()
-			{
-				return text;
-			}
+		public override string ToString()
+		{
+			return text;
 		}
 	}
 }
@@ -223,23 +218,15 @@ namespace Android.Locations
 	public enum Accuracy
 	{
 		NoRequirement = 0,
-		Fine = 1,
-		Coarse = 2,
 	}
 
 	public enum Power
 	{
 		NoRequirement = 0,
-		Low = 1,
-		Medium = 2,
-		High = 3,
 	}
 
 	public enum Availability
 	{
-		OutOfService = 0,
-		TemporarilyUnavailable = 1,
-		Available = 2,
 	}
 
 	public sealed partial class Criteria : Java.Lang.Object
@@ -268,44 +255,41 @@ namespace Android.Locations
 		void OnStatusChanged(string provider, Availability status, Bundle extras);
 	}
 
-	/// <summary>The providers are StandIn.LocationProviders; fixes come from DeliverFix (host and tests).</summary>
+	/// <summary>The phone's one provider is GPS; fixes come from DeliverFix (host and tests).</summary>
 	public partial class LocationManager : Java.Lang.Object
 	{
 		public const string GpsProvider = "gps";
-		public const string NetworkProvider = "network";
 
 		internal static readonly LocationManager Instance = new LocationManager();
-		static readonly List<Tuple<string, ILocationListener>> listeners = new List<Tuple<string, ILocationListener>>();
+		static readonly List<ILocationListener> listeners = new List<ILocationListener>();
 
 		public string GetBestProvider(Criteria criteria, bool enabledOnly)
 		{
-			return StandIn.LocationProviders.FirstOrDefault();
+			return GpsProvider;
 		}
 
 		public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener)
 		{
-			if (!StandIn.LocationProviders.Contains(provider))
-				throw new ArgumentException("provider doesn't exist: " + provider);
 			lock (listeners)
-				listeners.Add(Tuple.Create(provider, listener));
+				listeners.Add(listener);
 		}
 
 		public void RemoveUpdates(ILocationListener listener)
 		{
 			lock (listeners)
-				listeners.RemoveAll(l => l.Item2 == listener);
+				listeners.RemoveAll(l => l == listener);
 		}
 
-		/// <summary>Stand-in: a fix from the provider (default: the first enabled), posted to its listeners on the UI thread.</summary>
-		public static void DeliverFix(double latitude, double longitude, string provider = null)
+		/// <summary>Stand-in: a GPS fix, posted to the listeners on the UI thread.</summary>
+		public static void DeliverFix(double latitude, double longitude)
 		{
-			var location = new Location(provider ?? StandIn.LocationProviders.FirstOrDefault() ?? GpsProvider) {
+			var location = new Location(GpsProvider) {
 				Latitude = latitude,
 				Longitude = longitude,
 			};
 			List<ILocationListener> matching;
 			lock (listeners) {
-				matching = listeners.Where(l => l.Item1 == location.Provider).Select(l => l.Item2).ToList();
+				matching = listeners.ToList();
 			}
 			foreach (var listener in matching)
 				UiThread.Post(() => listener.OnLocationChanged(location));

@@ -7,38 +7,22 @@ using Android.Runtime;
 
 namespace Android.Graphics
 {
+	/// <summary>An ARGB value.</summary>
 	public partial struct Color
 	{
-		public Color(int argb) : this()
+		readonly int argb;
+
+		Color(int argb)
 		{
-			A = (byte)(argb >> 24);
-			R = (byte)(argb >> 16);
-			G = (byte)(argb >> 8);
-			B = (byte)argb;
+			this.argb = argb;
 		}
 
-		public Color(int r, int g, int b) : this(r, g, b, 255) { }
-
-		public Color(int r, int g, int b, int a) : this()
-		{
-			A = (byte)a;
-			R = (byte)r;
-			G = (byte)g;
-			B = (byte)b;
-		}
-
-		public byte A { get; private set; }
-		public byte R { get; private set; }
-		public byte G { get; private set; }
-		public byte B { get; private set; }
-
-		public static Color Black { get { return new Color(0, 0, 0); } }
-		public static Color White { get { return new Color(255, 255, 255); } }
-		public static Color Cyan { get { return new Color(0, 255, 255); } }
+		public static Color Black { get { return Rgb(0, 0, 0); } }
+		public static Color Cyan { get { return Rgb(0, 255, 255); } }
 
 		public static Color Rgb(int red, int green, int blue)
 		{
-			return new Color(red, green, blue);
+			return new Color(unchecked((int)0xFF000000) | red << 16 | green << 8 | blue);
 		}
 
 		/// <summary>"#RRGGBB" or "#AARRGGBB".</summary>
@@ -50,19 +34,9 @@ namespace Android.Graphics
 			return new Color(colorString.Length == 7 ? value | unchecked((int)0xFF000000) : value);
 		}
 
-		public int ToArgb()
-		{
-			return A << 24 | R << 16 | G << 8 | B;
-		}
-
 		public static implicit operator int(Color color)
 		{
-			return color.ToArgb();
-		}
-
-		public override string ToString()
-		{
-			return "#" + ToArgb().ToString("X8");
+			return color.argb;
 		}
 	}
 
@@ -75,29 +49,18 @@ namespace Android.Graphics
 		Normal = 0,
 		Bold = 1,
 		Italic = 2,
-		BoldItalic = 3,
 	}
 
 	[Flags]
 	public enum SaveFlags
 	{
 		Matrix = 1,
-		Clip = 2,
-		All = 31,
 	}
 
 	public partial class Point : Java.Lang.Object
 	{
 		public int X;
 		public int Y;
-
-		public Point() { }
-
-		public Point(int x, int y)
-		{
-			X = x;
-			Y = y;
-		}
 	}
 
 	public partial class Paint : Java.Lang.Object
@@ -123,7 +86,7 @@ namespace Android.Graphics
 
 	public partial class BitmapFactory : Java.Lang.Object
 	{
-		/// <summary>The drawable's PNG (Resources/drawable*/&lt;name&gt;.png) sized from its header; null when it is not a PNG.</summary>
+		/// <summary>The drawable's PNG (Resources/drawable/&lt;name&gt;.png) sized from its header; null when it is not a PNG.</summary>
 		public static Bitmap DecodeResource(Resources res, int id)
 		{
 			var file = ResourceTable.FindFile("Drawable", id, "drawable", ".png");

@@ -19,7 +19,6 @@ namespace Android
 		public sealed partial class Id
 		{
 			public const int Tabcontent = 0x01020011;
-			public const int Tabhost = 0x01020012;
 			public const int Tabs = 0x01020013;
 			public const int Text1 = 0x01020014;
 			public const int Text2 = 0x01020015;
@@ -77,7 +76,7 @@ namespace Android.Runtime
 			return field == null ? null : "android:" + field.Name.ToLowerInvariant();
 		}
 
-		/// <summary>"@+id/x", "@drawable/x", "@android:id/text1" to an id; 0 when unknown.</summary>
+		/// <summary>"@+id/x", "@drawable/x", "@android:id/tabs" to an id; 0 when unknown.</summary>
 		internal static int Reference(string value)
 		{
 			if (value == null || !value.StartsWith("@"))
@@ -87,8 +86,7 @@ namespace Android.Runtime
 				var field = typeof(Android.Resource.Id).GetFields().FirstOrDefault(f => string.Equals(f.Name, parts[1], StringComparison.OrdinalIgnoreCase));
 				return field == null ? 0 : (int)field.GetValue(null);
 			}
-			var kind = parts[0] == "anim" ? "Animation" : parts[0] == "attr" ? "Attribute" : char.ToUpperInvariant(parts[0][0]) + parts[0].Substring(1);
-			return IdOf(kind, parts[1]);
+			return IdOf(char.ToUpperInvariant(parts[0][0]) + parts[0].Substring(1), parts[1]);
 		}
 
 		/// <summary>A text attribute: "@string/x" from Resources/values, else the text itself.</summary>
@@ -110,15 +108,12 @@ namespace Android.Runtime
 			}
 		}
 
-		/// <summary>Resources/&lt;folder&gt;*/&lt;name&gt;.&lt;ext&gt; for the resource id, or null.</summary>
-		internal static string FindFile(string kind, int id, string folder, params string[] extensions)
+		/// <summary>Resources/&lt;folder&gt;/&lt;name&gt;&lt;extension&gt; for the resource id, or null.</summary>
+		internal static string FindFile(string kind, int id, string folder, string extension)
 		{
 			var name = NameOf(kind, id);
-			var resources = Path.Combine(StandIn.AppFolder, "Resources");
-			if (name == null || !Directory.Exists(resources))
-				return null;
-			return Directory.GetDirectories(resources, folder + "*").OrderBy(d => d.Length)
-				.SelectMany(d => extensions.Select(e => Path.Combine(d, name + e))).FirstOrDefault(File.Exists);
+			var path = name == null ? null : Path.Combine(StandIn.AppFolder, "Resources", folder, name + extension);
+			return File.Exists(path) ? path : null;
 		}
 
 		internal static Android.Content.Res.Resources.NotFoundException NotFound(int id)
@@ -132,9 +127,6 @@ namespace Android.Util
 {
 	public partial interface IAttributeSet
 	{
-		int AttributeCount { get; }
-		string GetAttributeName(int index);
-		string GetAttributeValue(int index);
 		string GetAttributeValue(string namespaceURI, string name);
 	}
 
@@ -148,13 +140,9 @@ namespace Android.Util
 			attributes = element.Attributes().Where(a => !a.IsNamespaceDeclaration).ToList();
 		}
 
-		public int AttributeCount { get { return attributes.Count; } }
-		public string GetAttributeName(int index) { return attributes[index].Name.LocalName; }
-		public string GetAttributeValue(int index) { return attributes[index].Value; }
-
 		public string GetAttributeValue(string namespaceURI, string name)
 		{
-			var attribute = attributes.FirstOrDefault(a => a.Name.LocalName == name && (namespaceURI == null || a.Name.NamespaceName == namespaceURI));
+			var attribute = attributes.FirstOrDefault(a => a.Name.LocalName == name && a.Name.NamespaceName == namespaceURI);
 			return attribute == null ? null : attribute.Value;
 		}
 
@@ -179,9 +167,7 @@ namespace Android.Content.Res
 {
 	public enum Orientation
 	{
-		Undefined = 0,
 		Portrait = 1,
-		Landscape = 2,
 	}
 
 	public partial class Configuration : Java.Lang.Object
@@ -225,8 +211,6 @@ namespace Android.Content.Res
 			this.values = values;
 		}
 
-		public int Length { get { return values.Length; } }
-
 		public int GetInt(int index, int defValue)
 		{
 			return values[index] == null ? defValue : int.Parse(values[index], CultureInfo.InvariantCulture);
@@ -266,31 +250,20 @@ namespace Android.Views
 			this.context = context;
 		}
 
-		public Context Context { get { return context; } }
-
 		public static LayoutInflater From(Context context)
 		{
 			return new LayoutInflater(context);
 		}
 
-		public View Inflate(int resource, ViewGroup root)
-		{
-			return Inflate(resource, root, root != null);
-		}
-
+		/// <summary>The new view, never attached to root (every caller passes false).</summary>
 		public View Inflate(int resource, ViewGroup root, bool attachToRoot)
 		{
-			var view = PlatformLayout(resource) ?? Create(Load(resource));
-			if (root != null && attachToRoot) {
-				root.AddView(view);
-				return root;
-			}
-			return view;
+			return PlatformLayout(resource) ?? Create(Load(resource));
 		}
 
 		XElement Load(int resource)
 		{
-			var file = ResourceTable.FindFile("Layout", resource, "layout", ".axml", ".xml");
+			var file = ResourceTable.FindFile("Layout", resource, "layout", ".axml");
 			if (file == null)
 				throw ResourceTable.NotFound(resource);
 			return XDocument.Load(file).Root;
@@ -316,15 +289,6 @@ namespace Android.Views
 		View Create(XElement element)
 		{
 			var name = element.Name.LocalName;
-			if (name == "include") {
-				var included = Create(Load(ResourceTable.Reference((string)element.Attribute("layout"))));
-				var id = element.Attribute(XName.Get("id", ResourceTable.AndroidNamespace));
-				if (id != null)
-					included.Id = ResourceTable.Reference(id.Value);
-				return included;
-			}
-			if (name == "view")
-				name = (string)element.Attribute("class");
 			var type = FindType(name);
 			if (type == null)
 				throw new InflateException("Binary XML file: Error inflating class " + name, null);
@@ -345,8 +309,7 @@ namespace Android.Views
 		{
 			if (name.Contains("."))
 				return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name, false, true)).FirstOrDefault(t => t != null);
-			var here = typeof(View).Assembly;
-			return here.GetType("Android.Widget." + name) ?? here.GetType("Android.Views." + name);
+			return typeof(View).Assembly.GetType("Android.Widget." + name);
 		}
 	}
 }

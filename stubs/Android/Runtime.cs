@@ -44,11 +44,6 @@ namespace Java.Lang
 
 		public void Dispose()
 		{
-			Dispose(true);
-		}
-
-		protected virtual void Dispose(bool disposing)
-		{
 			lock (handles) {
 				if (handle != IntPtr.Zero)
 					handles.Remove(handle);
@@ -57,7 +52,7 @@ namespace Java.Lang
 		}
 	}
 
-	/// <summary>A Java value that wraps a .NET value (Bundle.Get, adapter items).</summary>
+	/// <summary>A Java value that wraps a .NET value (Bundle.Get).</summary>
 	internal partial class Boxed : Object
 	{
 		internal readonly object Value;
@@ -99,18 +94,14 @@ namespace Java.Lang
 		}
 	}
 
-	public partial class Throwable : System.Exception, IJavaObject
+	public partial class Throwable : System.Exception
 	{
-		public Throwable() { }
 		public Throwable(string message) : base(message) { }
 		public Throwable(string message, System.Exception inner) : base(message, inner) { }
-		public IntPtr Handle { get { return IntPtr.Zero; } }
-		public void Dispose() { }
 	}
 
 	public partial class Exception : Throwable
 	{
-		public Exception() { }
 		public Exception(string message) : base(message) { }
 		public Exception(string message, System.Exception inner) : base(message, inner) { }
 	}
@@ -120,7 +111,6 @@ namespace Java.IO
 {
 	public partial class IOException : Java.Lang.Exception
 	{
-		public IOException() { }
 		public IOException(string message) : base(message) { }
 		public IOException(string message, System.Exception inner) : base(message, inner) { }
 	}
@@ -139,33 +129,18 @@ namespace Java.IO
 		}
 
 		public string AbsolutePath { get; private set; }
-
-		public override string ToString()
-		{
-			return AbsolutePath;
-		}
 	}
 }
 
 namespace Java.Util
 {
+	/// <summary>Only parsed: a malformed name throws.</summary>
 	public sealed partial class UUID : Java.Lang.Object
 	{
-		readonly Guid value;
-
-		UUID(Guid value)
-		{
-			this.value = value;
-		}
-
 		public static UUID FromString(string name)
 		{
-			return new UUID(Guid.Parse(name));
-		}
-
-		public override string ToString()
-		{
-			return value.ToString();
+			Guid.Parse(name);
+			return new UUID();
 		}
 	}
 }
@@ -179,9 +154,7 @@ namespace Android.Runtime
 
 	public enum JniHandleOwnership
 	{
-		DoNotTransfer = 0,
 		TransferLocalRef = 1,
-		TransferGlobalRef = 2,
 	}
 
 	public static partial class Extensions

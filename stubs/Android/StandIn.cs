@@ -36,15 +36,8 @@ namespace Android.Runtime
 			set { bluetooth = value; }
 		}
 
-		/// <summary>False makes BluetoothAdapter.DefaultAdapter null (no Bluetooth on the phone).</summary>
-		public static bool BluetoothAvailable = true;
-		public static bool BluetoothEnabled = true;
-
 		/// <summary>False leaves the phone without an active network.</summary>
 		public static bool NetworkConnected = true;
-
-		/// <summary>The enabled location providers, best first.</summary>
-		public static List<string> LocationProviders = new List<string> { "gps", "network" };
 
 		public static string FilesFolder { get { return Folder("files"); } }
 		public static string ExternalStorageFolder { get { return Folder("sdcard"); } }
@@ -80,7 +73,6 @@ namespace Android.Runtime
 
 		/// <summary>Exceptions thrown by posted actions (Invoke rethrows its own to the caller instead).</summary>
 		public static readonly List<Exception> Errors = new List<Exception>();
-		public static event Action<Exception> Error;
 
 		public static bool IsCurrent { get { return Thread.CurrentThread == thread; } }
 
@@ -167,9 +159,6 @@ namespace Android.Runtime
 					lock (Errors)
 						Errors.Add(e);
 					Screen.Write("error: " + e);
-					var handler = Error;
-					if (handler != null)
-						handler(e);
 				}
 			}
 		}
@@ -200,8 +189,7 @@ namespace Android.Runtime
 		/// <summary>Starts an activity as the launcher does and returns it once created and resumed.</summary>
 		public static Activity Launch(Type activityType)
 		{
-			var intent = new Intent(Application.Context, activityType).SetAction(Intent.ActionMain);
-			UiThread.Invoke(() => Activity.StartNow(null, intent, -1));
+			UiThread.Invoke(() => Activity.StartNow(null, new Intent(Application.Context, activityType), -1));
 			return Current;
 		}
 

@@ -1,9 +1,7 @@
-// Android platform stand-in: Android.Views (views keep their state and raise their events; drawing draws nothing), menus, animations.
+// Android platform stand-in: Android.Views (views keep their state and raise their events; drawing draws nothing), animations.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Xml.Linq;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
@@ -17,7 +15,6 @@ namespace Android.Views
 	public enum ViewStates
 	{
 		Visible = 0,
-		Invisible = 4,
 		Gone = 8,
 	}
 
@@ -33,13 +30,9 @@ namespace Android.Views
 		IndeterminateProgress = 5,
 	}
 
-	public partial interface IViewParent
-	{
-	}
-
 	/// <summary>
-	/// A view. The attribute set given by layout inflation sets its id, visibility and enabled state;
-	/// a tap is PerformClick.
+	/// A view. The attribute set given by layout inflation sets its id and visibility; a tap is
+	/// PerformClick.
 	/// </summary>
 	public partial class View : Java.Lang.Object
 	{
@@ -62,7 +55,6 @@ namespace Android.Views
 			var visibility = Attr(attrs, "visibility");
 			if (visibility != null)
 				Visibility = (ViewStates)Enum.Parse(typeof(ViewStates), visibility, true);
-			Enabled = Attr(attrs, "enabled") != "false";
 		}
 
 		public View(Context context, IAttributeSet attrs, int defStyle) : this(context, attrs) { }
@@ -76,16 +68,12 @@ namespace Android.Views
 		public Context Context { get; private set; }
 		public Resources Resources { get { return Context.Resources; } }
 		public virtual int Id { get; set; }
-		public IViewParent Parent { get; internal set; }
+		public ViewGroup Parent { get; internal set; }
 		public ViewStates Visibility { get; set; }
 		public virtual bool Enabled { get; set; }
 		public Animation Animation { get; set; }
 		public int Width { get; private set; }
 		public int Height { get; private set; }
-		public int MeasuredWidth { get; private set; }
-		public int MeasuredHeight { get; private set; }
-		/// <summary>Stand-in: the color given to SetBackgroundColor.</summary>
-		public Color BackgroundColor { get; private set; }
 
 		public event EventHandler Click;
 
@@ -111,7 +99,6 @@ namespace Android.Views
 
 		public void SetBackgroundColor(Color color)
 		{
-			BackgroundColor = color;
 		}
 
 		public void StartAnimation(Animation animation)
@@ -128,21 +115,12 @@ namespace Android.Views
 
 		protected virtual void OnDraw(Canvas canvas) { }
 
-		protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
-		{
-			SetMeasuredDimension(MeasureSpec.GetSize(widthMeasureSpec), MeasureSpec.GetSize(heightMeasureSpec));
-		}
-
+		protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) { }
 		protected virtual void OnSizeChanged(int w, int h, int oldw, int oldh) { }
+		protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) { }
 
-		protected void SetMeasuredDimension(int measuredWidth, int measuredHeight)
-		{
-			MeasuredWidth = measuredWidth;
-			MeasuredHeight = measuredHeight;
-		}
-
-		/// <summary>The texts a view shows: a text view's text, or its children's joined with " | ".</summary>
-		internal static string TextOf(View view)
+		/// <summary>Stand-in: the texts a view shows: a text view's text, or its children's joined with " | ".</summary>
+		public static string TextOf(View view)
 		{
 			var text = view as TextView;
 			if (text != null)
@@ -167,7 +145,7 @@ namespace Android.Views
 		}
 	}
 
-	public abstract partial class ViewGroup : View, IViewParent
+	public abstract partial class ViewGroup : View
 	{
 		readonly List<View> children = new List<View>();
 
@@ -197,17 +175,6 @@ namespace Android.Views
 		public partial class LayoutParams : Java.Lang.Object
 		{
 			public const int FillParent = -1;
-			public const int MatchParent = -1;
-			public const int WrapContent = -2;
-
-			public LayoutParams(int width, int height)
-			{
-				Width = width;
-				Height = height;
-			}
-
-			public int Width { get; set; }
-			public int Height { get; set; }
 		}
 	}
 
@@ -239,72 +206,8 @@ namespace Android.Views
 
 	public partial class Window : Java.Lang.Object
 	{
-		/// <summary>Stand-in: the size set.</summary>
-		public int LayoutWidth { get; private set; }
-		public int LayoutHeight { get; private set; }
-
 		public void SetLayout(int width, int height)
 		{
-			LayoutWidth = width;
-			LayoutHeight = height;
-		}
-	}
-
-	public partial interface IMenuItem
-	{
-		int ItemId { get; }
-		string TitleFormatted { get; }
-	}
-
-	public partial interface IMenu
-	{
-		IMenuItem Add(int groupId, int itemId, int order, string title);
-		IMenuItem GetItem(int index);
-		int Size();
-	}
-
-	internal partial class Menu : Java.Lang.Object, IMenu
-	{
-		readonly List<IMenuItem> items = new List<IMenuItem>();
-
-		internal Menu(Context context) { }
-
-		public IMenuItem Add(int groupId, int itemId, int order, string title)
-		{
-			var item = new MenuItem(itemId, title);
-			items.Add(item);
-			return item;
-		}
-
-		public IMenuItem GetItem(int index) { return items[index]; }
-		public int Size() { return items.Count; }
-	}
-
-	internal partial class MenuItem : Java.Lang.Object, IMenuItem
-	{
-		internal MenuItem(int itemId, string title)
-		{
-			ItemId = itemId;
-			TitleFormatted = title;
-		}
-
-		public int ItemId { get; private set; }
-		public string TitleFormatted { get; private set; }
-	}
-
-	/// <summary>Adds the items of Resources/menu/&lt;name&gt;.xml.</summary>
-	public partial class MenuInflater : Java.Lang.Object
-	{
-		public MenuInflater(Context context) { }
-
-		public void Inflate(int menuRes, IMenu menu)
-		{
-			var file = ResourceTable.FindFile("Menu", menuRes, "menu", ".xml");
-			if (file == null)
-				throw ResourceTable.NotFound(menuRes);
-			XNamespace android = ResourceTable.AndroidNamespace;
-			foreach (var item in XDocument.Load(file).Descendants("item"))
-				menu.Add(0, ResourceTable.Reference((string)item.Attribute(android + "id")), 0, ResourceTable.Text((string)item.Attribute(android + "title")));
 		}
 	}
 }

@@ -24,7 +24,6 @@ namespace Android.Widget
 		public TextView(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 			Text = Attr(attrs, "text");
-			Hint = Attr(attrs, "hint");
 		}
 
 		string text = "";
@@ -34,59 +33,31 @@ namespace Android.Widget
 			set { text = value ?? ""; }
 		}
 
-		public string Hint { get; set; }
-		/// <summary>Stand-in: the style given to SetTypeface.</summary>
-		public TypefaceStyle TypefaceStyle { get; private set; }
-		public int CurrentTextColor { get; private set; } = Color.Black;
-
 		public void SetTypeface(Typeface tf, TypefaceStyle style)
 		{
-			TypefaceStyle = style;
 		}
 
 		public void SetTextColor(Color color)
 		{
-			CurrentTextColor = color;
 		}
 	}
 
 	public partial class Button : TextView
 	{
-		public Button(Context context) : base(context) { }
 		public Button(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
 	public partial class EditText : TextView
 	{
-		public EditText(Context context) : base(context) { }
 		public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
 	/// <summary>A tap toggles it, then raises Click.</summary>
 	public abstract partial class CompoundButton : Button
 	{
-		bool isChecked;
+		protected CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-		protected CompoundButton(Context context) : base(context) { }
-
-		protected CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs)
-		{
-			isChecked = Attr(attrs, "checked") == "true";
-		}
-
-		public event EventHandler<CheckedChangeEventArgs> CheckedChange;
-
-		public virtual bool Checked {
-			get { return isChecked; }
-			set {
-				if (isChecked == value)
-					return;
-				isChecked = value;
-				var handler = CheckedChange;
-				if (handler != null)
-					handler(this, new CheckedChangeEventArgs(value));
-			}
-		}
+		public virtual bool Checked { get; set; }
 
 		public virtual void Toggle()
 		{
@@ -98,28 +69,16 @@ namespace Android.Widget
 			Toggle();
 			return base.PerformClick();
 		}
-
-		public partial class CheckedChangeEventArgs : EventArgs
-		{
-			public CheckedChangeEventArgs(bool isChecked)
-			{
-				IsChecked = isChecked;
-			}
-
-			public bool IsChecked { get; private set; }
-		}
 	}
 
 	public partial class CheckBox : CompoundButton
 	{
-		public CheckBox(Context context) : base(context) { }
 		public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
 	/// <summary>A tap only checks it; its RadioGroup unchecks the others.</summary>
 	public partial class RadioButton : CompoundButton
 	{
-		public RadioButton(Context context) : base(context) { }
 		public RadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public override bool Checked {
@@ -141,31 +100,16 @@ namespace Android.Widget
 	public partial class LinearLayout : ViewGroup
 	{
 		public LinearLayout(Context context) : base(context) { }
-
-		public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs)
-		{
-			Orientation = Attr(attrs, "orientation") == "vertical" ? Orientation.Vertical : Orientation.Horizontal;
-		}
+		public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public Orientation Orientation { get; set; }
 	}
 
 	public partial class RadioGroup : LinearLayout
 	{
-		public RadioGroup(Context context) : base(context) { }
 		public RadioGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public int CheckedRadioButtonId { get; private set; } = NoId;
-
-		public event EventHandler<CheckedChangeEventArgs> CheckedChange;
-
-		public override void AddView(View child)
-		{
-			base.AddView(child);
-			var radio = child as RadioButton;
-			if (radio != null && radio.Checked)
-				Check(radio.Id);
-		}
 
 		public void Check(int id)
 		{
@@ -174,49 +118,16 @@ namespace Android.Widget
 			CheckedRadioButtonId = id;
 			foreach (var radio in Children.OfType<RadioButton>())
 				radio.Checked = radio.Id == id;
-			var handler = CheckedChange;
-			if (handler != null)
-				handler(this, new CheckedChangeEventArgs(id));
-		}
-
-		public void ClearCheck()
-		{
-			Check(NoId);
-		}
-
-		public partial class CheckedChangeEventArgs : EventArgs
-		{
-			public CheckedChangeEventArgs(int checkedId)
-			{
-				CheckedId = checkedId;
-			}
-
-			public int CheckedId { get; private set; }
 		}
 	}
 
 	public partial class FrameLayout : ViewGroup
 	{
-		public FrameLayout(Context context) : base(context) { }
 		public FrameLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-	}
-
-	public partial class RelativeLayout : ViewGroup
-	{
-		public RelativeLayout(Context context) : base(context) { }
-		public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-	}
-
-	public partial class ScrollView : FrameLayout
-	{
-		public ScrollView(Context context) : base(context) { }
-		public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
 	public partial class ImageView : View
 	{
-		public ImageView(Context context) : base(context) { }
-
 		public ImageView(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 			ImageResourceId = ResourceTable.Reference(Attr(attrs, "src"));
@@ -233,7 +144,6 @@ namespace Android.Widget
 
 	public partial class ImageButton : ImageView
 	{
-		public ImageButton(Context context) : base(context) { }
 		public ImageButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
@@ -241,12 +151,9 @@ namespace Android.Widget
 	{
 		int progress;
 
-		public ProgressBar(Context context) : base(context) { }
-
 		public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 			Max = int.Parse(Attr(attrs, "max") ?? "100", CultureInfo.InvariantCulture);
-			progress = int.Parse(Attr(attrs, "progress") ?? "0", CultureInfo.InvariantCulture);
 		}
 
 		public int Max { get; set; } = 100;
@@ -270,7 +177,6 @@ namespace Android.Widget
 
 	public partial class SeekBar : ProgressBar
 	{
-		public SeekBar(Context context) : base(context) { }
 		public SeekBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
@@ -306,8 +212,6 @@ namespace Android.Widget
 	public partial interface IAdapter : IJavaObject
 	{
 		int Count { get; }
-		Java.Lang.Object GetItem(int position);
-		long GetItemId(int position);
 		View GetView(int position, View convertView, ViewGroup parent);
 	}
 
@@ -317,81 +221,32 @@ namespace Android.Widget
 
 	public partial interface ISpinnerAdapter : IAdapter
 	{
-		View GetDropDownView(int position, View convertView, ViewGroup parent);
-	}
-
-	public abstract partial class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
-	{
-		public abstract int Count { get; }
-		public abstract Java.Lang.Object GetItem(int position);
-		public abstract long GetItemId(int position);
-		public abstract View GetView(int position, View convertView, ViewGroup parent);
-
-		public virtual View GetDropDownView(int position, View convertView, ViewGroup parent)
-		{
-			return GetView(position, convertView, parent);
-		}
-
-		internal event Action Changed;
-
-		public virtual void NotifyDataSetChanged()
-		{
-			var handler = Changed;
-			if (handler != null)
-				handler();
-		}
-	}
-
-	public abstract partial class BaseAdapter<T> : BaseAdapter
-	{
-		public abstract T this[int position] { get; }
-
-		public override Java.Lang.Object GetItem(int position)
-		{
-			return Java.Lang.Boxed.Box(this[position]);
-		}
 	}
 
 	/// <summary>Shows each item's ToString in the text view of the layout given (the layout itself, or its text1).</summary>
-	public partial class ArrayAdapter<T> : BaseAdapter
+	public partial class ArrayAdapter<T> : Java.Lang.Object, IListAdapter, ISpinnerAdapter
 	{
 		readonly int resource;
 		readonly List<T> objects;
-		int dropDownResource;
-
-		public ArrayAdapter(Context context, int textViewResourceId) : this(context, textViewResourceId, new List<T>()) { }
 
 		public ArrayAdapter(Context context, int textViewResourceId, IList<T> objects)
 		{
 			Context = context;
-			resource = dropDownResource = textViewResourceId;
+			resource = textViewResourceId;
 			this.objects = new List<T>(objects);
 		}
 
 		public Context Context { get; private set; }
-		public override int Count { get { return objects.Count; } }
+		public int Count { get { return objects.Count; } }
 
-		public override Java.Lang.Object GetItem(int position) { return Java.Lang.Boxed.Box(objects[position]); }
-		public override long GetItemId(int position) { return position; }
-
+		/// <summary>The drop-down list is never shown.</summary>
 		public void SetDropDownViewResource(int resource)
 		{
-			dropDownResource = resource;
 		}
 
-		public override View GetView(int position, View convertView, ViewGroup parent)
+		public virtual View GetView(int position, View convertView, ViewGroup parent)
 		{
-			return Row(resource, position, parent);
-		}
-
-		public override View GetDropDownView(int position, View convertView, ViewGroup parent)
-		{
-			return Row(dropDownResource, position, parent);
-		}
-
-		View Row(int layout, int position, ViewGroup parent)
-		{
-			var view = LayoutInflater.From(Context).Inflate(layout, parent, false);
+			var view = LayoutInflater.From(Context).Inflate(resource, parent, false);
 			var text = view as TextView ?? view.FindViewById<TextView>(Android.Resource.Id.Text1);
 			text.Text = Convert.ToString(objects[position], CultureInfo.CurrentCulture);
 			return view;
@@ -401,19 +256,12 @@ namespace Android.Widget
 	/// <summary>A view of adapter items; a tap on an item is PerformItemClick.</summary>
 	public abstract partial class AdapterView : ViewGroup
 	{
-		protected AdapterView(Context context) : base(context) { }
 		protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public event EventHandler<ItemClickEventArgs> ItemClick;
-		public event EventHandler<ItemSelectedEventArgs> ItemSelected;
 
 		internal abstract IAdapter RawAdapter { get; }
 		public int Count { get { return RawAdapter == null ? 0 : RawAdapter.Count; } }
-
-		public Java.Lang.Object GetItemAtPosition(int position)
-		{
-			return RawAdapter.GetItem(position);
-		}
 
 		/// <summary>A tap on an item: raises ItemClick with the item's view from the adapter.</summary>
 		public bool PerformItemClick(View view, int position, long id)
@@ -423,13 +271,6 @@ namespace Android.Widget
 				return false;
 			handler(this, new ItemClickEventArgs(this, view ?? RawAdapter.GetView(position, null, this), position, id));
 			return true;
-		}
-
-		internal void RaiseItemSelected(int position)
-		{
-			var handler = ItemSelected;
-			if (handler != null && position >= 0 && position < Count)
-				handler(this, new ItemSelectedEventArgs(this, RawAdapter.GetView(position, null, this), position, RawAdapter.GetItemId(position)));
 		}
 
 		public partial class ItemClickEventArgs : EventArgs
@@ -447,16 +288,10 @@ namespace Android.Widget
 			public int Position { get; private set; }
 			public long Id { get; private set; }
 		}
-
-		public partial class ItemSelectedEventArgs : ItemClickEventArgs
-		{
-			public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id) { }
-		}
 	}
 
 	public abstract partial class AdapterView<T> : AdapterView where T : class, IAdapter
 	{
-		protected AdapterView(Context context) : base(context) { }
 		protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public abstract T Adapter { get; set; }
@@ -465,18 +300,16 @@ namespace Android.Widget
 
 	public partial class ListView : AdapterView<IListAdapter>
 	{
-		public ListView(Context context) : base(context) { }
 		public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public override IListAdapter Adapter { get; set; }
 	}
 
-	/// <summary>Setting the adapter selects its first item and, as after Android's layout pass, posts ItemSelected.</summary>
+	/// <summary>Setting the adapter selects its first item.</summary>
 	public partial class Spinner : AdapterView<ISpinnerAdapter>
 	{
 		ISpinnerAdapter adapter;
 
-		public Spinner(Context context) : base(context) { }
 		public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public int SelectedItemPosition { get; private set; } = -1;
@@ -485,17 +318,14 @@ namespace Android.Widget
 			get { return adapter; }
 			set {
 				adapter = value;
-				SelectedItemPosition = -1;
 				SetSelection(adapter != null && adapter.Count > 0 ? 0 : -1);
 			}
 		}
 
 		public void SetSelection(int position)
 		{
-			if (position == SelectedItemPosition || position >= Count)
-				return;
-			SelectedItemPosition = position;
-			UiThread.Post(() => RaiseItemSelected(position));
+			if (position < Count)
+				SelectedItemPosition = position;
 		}
 	}
 
@@ -505,7 +335,6 @@ namespace Android.Widget
 		readonly List<TabSpec> tabs = new List<TabSpec>();
 		int currentTab = -1;
 
-		public TabHost(Context context) : base(context) { }
 		public TabHost(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public event EventHandler<TabChangeEventArgs> TabChanged;
@@ -542,11 +371,6 @@ namespace Android.Widget
 		}
 
 		public string CurrentTabTag { get { return currentTab < 0 ? null : tabs[currentTab].Tag; } }
-
-		public void SetCurrentTabByTag(string tag)
-		{
-			CurrentTab = tabs.FindIndex(t => t.Tag == tag);
-		}
 
 		void Show()
 		{
@@ -595,13 +419,11 @@ namespace Android.Widget
 
 	public partial class TabWidget : LinearLayout
 	{
-		public TabWidget(Context context) : base(context) { }
 		public TabWidget(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
 	public enum ToastLength
 	{
-		Short = 0,
 		Long = 1,
 	}
 

@@ -74,7 +74,6 @@ namespace Android.Gms.Maps
 			}
 
 			public Marker Marker { get; private set; }
-			public bool Handled { get; set; }
 		}
 
 		public partial class InfoWindowClickEventArgs : EventArgs

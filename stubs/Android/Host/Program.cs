@@ -29,7 +29,7 @@ namespace Host
   tick <view>                  tick or untick a box
   pick <view> <n>              pick item n (from 0) of a list or spinner
   pick <n>                     pick item n of the dialog on top
-  press <button>               press a button of the dialog on top: ok, cancel, neutral, or its text
+  press <button>               press a button of the dialog on top: ok, cancel, or its text
   tab <name>                   open a tab (its label or its number from 0)
   marker <title>               tap a map marker (info <title>: tap its info window)
   back                         the back key
@@ -161,8 +161,8 @@ namespace Host
 
 		static void Press(AlertDialog dialog, string button)
 		{
-			var names = new Dictionary<string, DialogButtonType> { { "ok", DialogButtonType.Positive }, { "cancel", DialogButtonType.Negative }, { "neutral", DialogButtonType.Neutral } };
-			var which = new[] { DialogButtonType.Positive, DialogButtonType.Negative, DialogButtonType.Neutral }
+			var names = new Dictionary<string, DialogButtonType> { { "ok", DialogButtonType.Positive }, { "cancel", DialogButtonType.Negative } };
+			var which = new[] { DialogButtonType.Positive, DialogButtonType.Negative }
 				.Where(w => string.Equals(dialog.ButtonText(w), button, StringComparison.OrdinalIgnoreCase)).ToList();
 			if (which.Count == 0 && names.ContainsKey(button.ToLowerInvariant()) && dialog.ButtonText(names[button.ToLowerInvariant()]) != null)
 				which.Add(names[button.ToLowerInvariant()]);
@@ -253,13 +253,8 @@ namespace Host
 				state += "  selected " + spinner.SelectedItemPosition;
 			IAdapter adapter = view is ListView ? ((ListView)view).Adapter : spinner != null ? (IAdapter)spinner.Adapter : null;
 			for (int i = 0; adapter != null && i < adapter.Count; i++)
-				state += "\n" + indent + "    " + i + ". " + TextOf(adapter.GetView(i, null, (ViewGroup)view));
+				state += "\n" + indent + "    " + i + ". " + View.TextOf(adapter.GetView(i, null, (ViewGroup)view));
 			return state;
-		}
-
-		static string TextOf(View view)
-		{
-			return string.Join(" | ", Views(view).OfType<TextView>().Select(t => t.Text).Where(t => t != ""));
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace Android.Content
 {
 	public partial class Context
 	{
-		static readonly XNamespace android = "http://schemas.android.com/apk/res/android";
+		static readonly XNamespace android = ResourceTable.AndroidNamespace;
 
 		/// <summary>
 		/// The receivers the app declares for the intent's action, a new object each as Android makes for each
