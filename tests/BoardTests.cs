@@ -173,6 +173,7 @@ namespace LanraRio.Tests
                 Assert.Equal(JetNozzleTiltType.UpAboveSpeed, b.Board.JetNozzleTilt.Type);
                 Assert.Equal(50, b.Board.JetNozzleTilt.Speed);
                 Assert.Equal(new[] { true, false, true, false }, Enumerable.Range(0, 4).Select(b.Board.PIDAvailability.IsPIDAvailable));
+                Wait(() => b.Lines.Count(l => l.Contains(" -> ")) >= 2, "two answers");
                 Assert.Equal(new[] { "V#", "T#" }, b.Lines.Where(l => l.Contains(" -> ")).Take(2).Select(l => l.Substring(0, 2)));
             }
         }
@@ -551,7 +552,7 @@ namespace LanraRio.Tests
 
                 b.WaitFor("Disconnected");
                 Assert.False(b.Board.IsConnected);
-                Assert.Contains(letter + "# -> no answer (muted)", b.Lines);
+                Wait(() => b.Lines.Contains(letter + "# -> no answer (muted)"), "the muted command");
             }
         }
     }

@@ -147,8 +147,9 @@ namespace LanraRio.Tests
                 Tap(Resource.Id.jetNozzleTiltSetButton);
 
                 Until(() => Screen.Current is LanraRioActivity);
-                Assert.Contains(boardProcess.Lines, l => l.StartsWith("J 03 3C # -> "));
-                Assert.Equal(JetNozzleTiltType.UpAboveSpeed, board.JetNozzleTilt.Type);
+                // The screen closes before the tilt is sent, so the board's answer comes later.
+                Wait(() => boardProcess.Lines.Any(l => l.StartsWith("J 03 3C # -> ")), "the tilt at the board");
+                Wait(() => board.JetNozzleTilt.Type == JetNozzleTiltType.UpAboveSpeed, "the tilt kept");
                 board.Disconnect();
             }
         }

@@ -185,7 +185,7 @@ namespace LanraRio.Tests
             Assert.NotEmpty(progressed);
             Assert.True(new LogsCollection { DataRepository = phone.DataRepository }.GetLogs().Single().UploadedToServer);
             Assert.Contains(Directory.GetFiles(server.LogsFolder), file => File.ReadAllBytes(file).SequenceEqual(data));
-            Assert.Contains(server.Process.Lines, line => line.Contains("from " + phone.UserName) && line.EndsWith("notes: Dyno run"));
+            Wait(() => server.Process.Lines.Any(line => line.Contains("from " + phone.UserName) && line.EndsWith("notes: Dyno run")), "the upload at the server");
         }
 
         // Job 5
@@ -261,7 +261,7 @@ namespace LanraRio.Tests
             Assert.True(keepClearedChanged.Wait(WaitTimeout), "keep-cleared DTC changed");
 
             Assert.True(phone.Board.KeepClearedDTC);
-            Assert.Contains(board.Lines, line => line.StartsWith("i# -> "));
+            Wait(() => board.Lines.Any(line => line.StartsWith("i# -> ")), "the clear at the board");
         }
 
         // Job 6
