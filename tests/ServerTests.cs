@@ -313,15 +313,15 @@ namespace LanraRio.Tests
             Phone a = SignedInPhone(), b = SignedInPhone();
             ShareLocation(a);
             ShareLocation(b);
-            var message = new Message { From = a.UserName, To = b.UserName, Content = "once" };
-            a.Messages.AddMessage(message);
-            Wait(() => message.Status == MessageStatus.Sent && b.Messages.GetMessages().Any(), "the message delivered");
             int newMessages = 0, cycles = 0;
             b.Messages.MessagesChanged += count => newMessages += count;
+            var message = new Message { From = a.UserName, To = b.UserName, Content = "once" };
+            a.Messages.AddMessage(message);
+            Wait(() => message.Status == MessageStatus.Sent && newMessages == 1, "the message delivered");
             b.RemoteDevicesManager.Updated += devices => cycles++;
             Wait(() => cycles >= 3, "three more cycles at b");
 
-            Assert.Equal(0, newMessages);
+            Assert.Equal(1, newMessages);
             var storedAtA = a.DataRepository.Files.GetMessages(a.UserName).Single();
             var storedAtB = b.DataRepository.Files.GetMessages(b.UserName).Single();
             Assert.Equal(MessageStatus.Sent, storedAtA.Status);
