@@ -666,7 +666,7 @@ namespace LanraRio
                 if(Connecting != null)
                     Connecting();
                 
-                // A locally known Logger role connects at once. Otherwise the server is asked, and
+                // A locally known Authorized role connects at once. Otherwise the server is asked, and
                 // the callback decides.
                 if(userManager.IsUserSignedInElseRequire())
                     if(userManager.UserIsInRole(RoleName.Authorized))
