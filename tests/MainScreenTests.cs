@@ -142,6 +142,27 @@ namespace LanraRio.Tests
             Assert.False(File.Exists(header));
         }
 
+        // The board is connected where Board.Connect goes once its role check passes (the connector's
+        // Connect); then its process ends, as when the board loses power.
+        [Fact]
+        public void BoardGoingAwayClosesTheConnectionLostDialogAndShowsTapToConnect()
+        {
+            using (var boardProcess = PairedBoard(new byte[46]))
+            {
+                Launch();
+                var controller = LanraRioActivity.GetController();
+                var board = (Board)Field(controller, "board").GetValue(controller);
+                ((IBoardBluetoothConnector)Field(controller, "boardConnector").GetValue(controller)).Connect();
+                Until(() => board.IsConnectedWithEcu && Text(Resource.Id.ecuPowerText) != Resources.ViewBoardTapToConnect);
+
+                boardProcess.Kill();
+
+                Until(() => Screen.Lines.Contains("dialog closed: " + Resources.ConnectionLostTitle));
+                Until(() => Screen.TopDialog == null && Text(Resource.Id.ecuPowerText) == Resources.ViewBoardTapToConnect);
+                Assert.Contains(Resources.ViewBoardDisconnected, Screen.Toasts);
+            }
+        }
+
         [Fact]
         public void CloseButtonAsksAndClosesOnlyWhenConfirmed()
         {

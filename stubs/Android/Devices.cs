@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -63,7 +64,9 @@ namespace Android.Bluetooth
 
 	/// <summary>
 	/// A TCP connection to the device's host:port. Stream errors, end of stream and use after Close are
-	/// Java.IO.IOException; when a connected link ends the ACL_DISCONNECTED broadcast is sent.
+	/// Java.IO.IOException; when a connected link ends the ACL_DISCONNECTED broadcast is sent: at once on
+	/// Close, and for a link the device ended, as the system sends it, once the thread that met the
+	/// failure has handled it (that thread has ended, or two seconds have passed).
 	/// </summary>
 	public sealed partial class BluetoothSocket : Java.Lang.Object
 	{
@@ -133,7 +136,11 @@ namespace Android.Bluetooth
 
 			Java.IO.IOException Failure(Exception e)
 			{
-				socket.LinkEnded();
+				var failing = Thread.CurrentThread;
+				new Thread(() => {
+					failing.Join(2000);
+					socket.LinkEnded();
+				}) { IsBackground = true }.Start();
 				return new Java.IO.IOException(e == null ? "bt socket closed" : e.Message, e);
 			}
 
