@@ -142,17 +142,14 @@ namespace LanraRio.Tests
             Assert.False(File.Exists(header));
         }
 
-        // The board is connected where Board.Connect goes once its role check passes (the connector's
-        // Connect); then its process ends, as when the board loses power.
+        // The board's process ends, as when the board loses power.
         [Fact]
         public void BoardGoingAwayClosesTheConnectionLostDialogAndShowsTapToConnect()
         {
             using (var boardProcess = PairedBoard(new byte[46]))
             {
                 Launch();
-                var controller = LanraRioActivity.GetController();
-                var board = (Board)Field(controller, "board").GetValue(controller);
-                ((IBoardBluetoothConnector)Field(controller, "boardConnector").GetValue(controller)).Connect();
+                var board = ConnectBehindTheRoleCheck();
                 Until(() => board.IsConnectedWithEcu && Text(Resource.Id.ecuPowerText) != Resources.ViewBoardTapToConnect);
 
                 boardProcess.Kill();

@@ -134,9 +134,7 @@ namespace LanraRio.Tests
             using (var boardProcess = PairedBoard(new byte[46]))
             {
                 var main = Launch();
-                var controller = LanraRioActivity.GetController();
-                var board = (Board)Field(controller, "board").GetValue(controller);
-                ((IBoardBluetoothConnector)Field(controller, "boardConnector").GetValue(controller)).Connect();
+                var board = ConnectBehindTheRoleCheck();
                 Until(() => board.IsConnected);
 
                 UiThread.Invoke(main.ShowJetNozzleTiltView);

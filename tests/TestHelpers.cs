@@ -148,6 +148,14 @@ namespace LanraRio.Tests
             return activity;
         }
 
+        /// <summary>Connects the main screen's board where Board.Connect goes once its role check passes (the connector's Connect).</summary>
+        public static Board ConnectBehindTheRoleCheck()
+        {
+            var controller = LanraRioActivity.GetController();
+            ((IBoardBluetoothConnector)Field(controller, "boardConnector").GetValue(controller)).Connect();
+            return (Board)Field(controller, "board").GetValue(controller);
+        }
+
         public static T Find<T>(int id) where T : View
         {
             return UiThread.Invoke(() => (T)Screen.Current.FindViewById(id));
