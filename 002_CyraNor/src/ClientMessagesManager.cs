@@ -72,17 +72,18 @@ namespace CyraNor
         {
             if (CanSave)
             {
-                // The lock is taken on the old list object while the field is replaced, so other
-                // threads locking the field afterwards use the new object.
+                // The lists are refilled in place, so every thread keeps locking the same object.
                 lock (messagesList)
                 {
-                    messagesList = Database.GetMessages(userManager.User.UserName);
+                    messagesList.Clear();
+                    messagesList.AddRange(Database.GetMessages(userManager.User.UserName));
                 }
                 FireMessagesChanged(0);
 
                 lock (recipientsList)
                 {
-                    recipientsList = Database.GetRecipients();
+                    recipientsList.Clear();
+                    recipientsList.AddRange(Database.GetRecipients());
                 }
                 FireRecipientsChanged();
             }
@@ -275,8 +276,11 @@ namespace CyraNor
         {
             // Both the stored copy and the passed instance are marked, since they may be different
             // objects with the same Id.
+            // A message deleted since it was sent has no stored copy left to mark.
             sentByUser.ForEach(m => {
-                GetMessage(m.Id).Status = MessageStatus.Sent;
+                Message stored = GetMessage(m.Id);
+                if (stored != null)
+                    stored.Status = MessageStatus.Sent;
                 m.Status = MessageStatus.Sent;
             });
         }

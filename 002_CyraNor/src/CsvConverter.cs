@@ -35,7 +35,7 @@ namespace CyraNor
             for (horizontalIndex = 0; horizontalIndex <= dataTable.XAxis.SectionsCount; horizontalIndex++)
             {
                 if (horizontalIndex == 0) AddAsSemicolonString("");
-                else AddAsSemicolonString(Math.Round((dataTable.XAxis.SectionLength * (horizontalIndex - 1))).ToString());
+                else AddAsSemicolonString(Math.Round((dataTable.XAxis.StatusValue.MinimumValue + dataTable.XAxis.SectionLength * (horizontalIndex - 1))).ToString());
             }
             AddNewLine();
 
@@ -43,7 +43,7 @@ namespace CyraNor
             {
                 for (horizontalIndex = 0; horizontalIndex <= dataTable.XAxis.SectionsCount; horizontalIndex++)
                 {
-                    if (horizontalIndex == 0) AddAsSemicolonString(Math.Round((dataTable.YAxis.SectionLength * verticalIndex)).ToString());
+                    if (horizontalIndex == 0) AddAsSemicolonString(Math.Round((dataTable.YAxis.StatusValue.MinimumValue + dataTable.YAxis.SectionLength * verticalIndex)).ToString());
                     else
                     {
                         if (dataTable.Table[horizontalIndex - 1, verticalIndex] == null) AddAsSemicolonString("");

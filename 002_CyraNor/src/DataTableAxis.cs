@@ -27,10 +27,9 @@ namespace CyraNor
 
         private void CalculateSectionIndex()
         {
-            // The value is divided by the section length without subtracting MinimumValue, so the
-            // index is relative to zero. Example: range 0 to 100 with 4 sections gives length 25,
-            // and 60 maps to section 2.
-            sectionIndex = (int)(Math.Floor(this.StatusValue.Value / SectionLength));
+            // The value's distance from MinimumValue is divided by the section length. Example:
+            // range 0 to 100 with 4 sections gives length 25, and 60 maps to section 2.
+            sectionIndex = (int)(Math.Floor((this.StatusValue.Value - this.StatusValue.MinimumValue) / SectionLength));
             // A value at the maximum gives an index equal to the count, e.g. 100/25 = 4 with 4
             // sections, so it is pulled into the last section.
             if (sectionIndex == SectionsCount) { sectionIndex--; } // <- this is only for the value equal the maximum

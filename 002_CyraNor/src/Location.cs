@@ -22,7 +22,7 @@ namespace CyraNor
         {
             Latitude = location.Latitude;
             Longitude = location.Longitude;
-            LastUpdateDateUTC = location.LastUpdateDateUTC;
+            LastUpdateDateUTC.UTCString = location.LastUpdateDateUTC.UTCString;
 
             DateTime utcDateTime = LastUpdateDateUTC.GetUTCDateTime();
             // Positive means the incoming timestamp lies in the future.

@@ -89,9 +89,8 @@ namespace CyraNor
                 if (Type == LogType.Engine)
                 {
                     TimeSpan timeLength = TimeLength;
-                    // Only hours, minutes and seconds are printed, so a log of a day or longer
-                    // wraps around, e.g. 25 hours shows as 01h.
-                    return String.Format(@"{0}h:{1}m:{2}s", timeLength.Hours.ToString(@"00"), timeLength.Minutes.ToString(@"00"), timeLength.Seconds.ToString(@"00"));
+                    // Whole days are counted in the hours, e.g. 25 hours shows as 25h.
+                    return String.Format(@"{0}h:{1}m:{2}s", ((int)timeLength.TotalHours).ToString(@"00"), timeLength.Minutes.ToString(@"00"), timeLength.Seconds.ToString(@"00"));
                 }
                 else
                 {

@@ -116,23 +116,19 @@ namespace CyraNor
                 // also change the sent object.
                 toSend.Location = this.Location;
             }
-            else
-            {
-                // With location tracking on, the clear command is never reported or reset, so a
-                // pending clear waits until tracking is turned off.
-                lock (this.ClearDTCCommand)
-                {
-                    // Check and reset happen under one lock, so two concurrent callers cannot both
-                    // see Executing as true.
-                    if (this.ClearDTCCommand.Executing)
-                    {
-                        toSend.ClearDTCCommand.Executing = true;
-                        this.ClearDTCCommand.Executing = false; //reset it !we send only once the value of executing = true (if the user reads this value, he will be ok in the device)
-                    }
-                }          
-            }
 
-            // This command is reported whether or not location tracking is on.
+            // Both commands are reported whether or not location tracking is on.
+            lock (this.ClearDTCCommand)
+            {
+                // Check and reset happen under one lock, so two concurrent callers cannot both
+                // see Executing as true.
+                if (this.ClearDTCCommand.Executing)
+                {
+                    toSend.ClearDTCCommand.Executing = true;
+                    this.ClearDTCCommand.Executing = false; //reset it !we send only once the value of executing = true (if the user reads this value, he will be ok in the device)
+                }
+            }          
+
             lock (this.ChangeKeepClearedDTCCommand)
             {
                 if (this.ChangeKeepClearedDTCCommand.Executing)

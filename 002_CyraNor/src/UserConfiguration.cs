@@ -125,7 +125,7 @@ namespace CyraNor
             PressureUnitType = userConfiguration.PressureUnitType;
             DecimalSeparatorType = userConfiguration.DecimalSeparatorType;
             LanguageType = userConfiguration.LanguageType;
-            LambdaCalibration = userConfiguration.LambdaCalibration;
+            LambdaCalibration = new LambdaCalibration { A = userConfiguration.LambdaCalibration.A, B = userConfiguration.LambdaCalibration.B };
             ChatNotificationsTurnedOn = userConfiguration.ChatNotificationsTurnedOn;
             LastMobileType = userConfiguration.LastMobileType;
             LastCloudMessagingId = userConfiguration.LastCloudMessagingId;
