@@ -51,8 +51,9 @@ namespace LanraRio
 			Bundle bundleReceived = Intent.Extras;
 			var logsCollectionIndex = bundleReceived.GetInt(LogsCollection.IndexKey);
 			controller = LanraRioActivity.GetController ().CreateAfrChartController (this, logsCollectionIndex);
-			// Created is raised on a worker thread so loading and adding the log's points does not
-			// block OnCreate; handlers therefore run off the UI thread.
+			// Created is raised on a worker thread so loading the log's points does not block
+			// OnCreate; handlers therefore run off the UI thread, and the chart calls below post
+			// their work to it.
 			System.Threading.Thread th = new System.Threading.Thread (FireCreatedThread);
 			th.Start();
 		}
@@ -68,8 +69,10 @@ namespace LanraRio
 		}
 
 		public void AddPoint(float afr, float rpm, float time) {
-			chart.Series[0].Add(time, afr);
-			chart.Series[1].Add(time, rpm);
+			RunOnUiThread(() => {
+				chart.Series[0].Add(time, afr);
+				chart.Series[1].Add(time, rpm);
+			});
 		}
 
 		/// <summary>
@@ -77,13 +80,17 @@ namespace LanraRio
 		/// repaint once instead of after each point.
 		/// </summary>
 		public void BeginAddingPoints() {
-			chart.Series[0].BeginUpdate();
-			chart.Series[1].BeginUpdate();
+			RunOnUiThread(() => {
+				chart.Series[0].BeginUpdate();
+				chart.Series[1].BeginUpdate();
+			});
 		}
 
 		public void FinishAddingPoints() {
-			chart.Series[0].EndUpdate();
-			chart.Series[1].EndUpdate();
+			RunOnUiThread(() => {
+				chart.Series[0].EndUpdate();
+				chart.Series[1].EndUpdate();
+			});
 		}
 
 		protected override void OnDestroy ()

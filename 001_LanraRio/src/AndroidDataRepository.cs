@@ -47,7 +47,7 @@ namespace LanraRio
 		public byte[] GetRequiredBoardProgramCode ()
 		{
 			var fileName = "LanraRioBT.hex";
-			var stream = assetManager.Open (fileName);
+			using (var stream = assetManager.Open (fileName))
 			using (var streamReader = new MemoryStream ())
 			{
 				stream.CopyTo (streamReader);

@@ -160,8 +160,11 @@ namespace LanraRio
         }
         private void HandleRemoteDevicesManagerUpdated(List<RemoteDevice> remoteDevicesList)
         {
-            // Only the entry marked as this device is used for web commands.
-            ExecuteWebCommands(remoteDevicesList.FirstOrDefault(d => d.Myself));
+            // Only the entry marked as this device is used for web commands; a list without it
+            // runs none.
+            RemoteDevice myself = remoteDevicesList.FirstOrDefault(d => d.Myself);
+            if (myself != null)
+                ExecuteWebCommands(myself);
         }
         #region IBoard implemetation
         public void ChangePIDAvailability(int pidIndex)
@@ -176,7 +179,11 @@ namespace LanraRio
             if (AskToChangePIDAvailability(pidAvailability.BytesData))
                 FirePIDAvailabilityChanged();
             else
+            {
+                // The board kept its bits, so the local toggle is undone.
+                pidAvailability.ChangePIDAvailability(pidIndex);
                 FireErrorOccurred(ChangePIDAvailabilityError);
+            }
         }
         #region RemoteDevice
         private void ExecuteWebCommands(RemoteDevice remoteDevice)
@@ -525,10 +532,10 @@ namespace LanraRio
                 {
                     Thread.Sleep(RepeatAskingForBoardStatusIfEcuNotConnectedMs);
                     // This repeats every 1500 ms for as long as the board reports no ECU. Each
-                    // repeat runs on the same background thread, and the recursion grows by one
-                    // level each time. It ends when the ECU flag comes back true or when the
-                    // status command gets no answer, which disconnects.
-                    AskForBoardStatusThread();
+                    // repeat runs on a new background thread and this one ends, so the stack does
+                    // not grow. It ends when the ECU flag comes back true or when the status
+                    // command gets no answer, which disconnects.
+                    AskForBoardStatus();
                 }
             }
         }

@@ -303,11 +303,11 @@ namespace LanraRio {
         }
 
         /// <summary>
-        /// Idempotent: returning early when already Disconnected also keeps the Disconnected event
-        /// from firing twice.
+        /// Idempotent: returning early when already Disconnected with the socket released also
+        /// keeps the Disconnected event from firing twice.
         /// </summary>
         public void Disconnect() {
-            if(state == BoardConnectorState.Disconnected) {
+            if(state == BoardConnectorState.Disconnected && socket == null) {
                 return;
             }
 
@@ -396,6 +396,8 @@ namespace LanraRio {
             if(connectionLost != null) {
                 connectionLost();
             }
+            // The lost link's streams and socket are released, and Disconnected follows.
+            Disconnect();
         }
 
         private void SetConnectionFailed() {

@@ -110,28 +110,32 @@ namespace LanraRio
 		void HandleTimerElapsed (object sender, ElapsedEventArgs e)
 		{
 			// Skips a tick while the previous board request is still running, so slow replies do
-			// not pile up overlapping requests.
-			if (!canAsk)
+			// not pile up overlapping requests. Check and set happen under one lock.
+			lock (this)
 			{
-				return;
+				if (!canAsk)
+				{
+					return;
+				}
+				canAsk = false;
 			}
-			canAsk = false;
 			
 			// The lock guards only the reply buffer; GetEngineValuesAnswer waits here until the
-			// reply is stored.
+			// reply is stored. This tick decodes its own reply, whatever a later tick stores.
+			byte[] answer;
 			lock (engineValuesAnswerLocker) {
-				engineValuesAnswer = board.AskForEngineStatus ();
+				answer = engineValuesAnswer = board.AskForEngineStatus ();
 			}
 			
 			canAsk = true;
 			
-			if (engineValuesAnswer != null)
+			if (answer != null)
 			{
 				// A reply that fails to decode is dropped, and listeners are still notified with
 				// the values left from the last good reply.
 				try
 				{
-					statusValuesConverter.InitializeConversion (engineValuesAnswer);
+					statusValuesConverter.InitializeConversion (answer);
 					statusValuesConverter.ConvertSingleLine ();
 				}
 				catch

@@ -146,7 +146,7 @@ namespace LanraRio
 				minimumValue 				= options.GetInt(Resource.Styleable.TermometerView_minValue, 0);
 				maximumValue 				= options.GetInt(Resource.Styleable.TermometerView_maxValue, 20);
 				gaugeBitmapResourceId 		= options.GetResourceId(Resource.Styleable.TermometerView_backgroundBitmap, Resource.Drawable.rpm);
-				ValueScale 					= options.GetInt(Resource.Styleable.TermometerView_valueScale, 0);
+				ValueScale 					= options.GetInt(Resource.Styleable.TermometerView_valueScale, 1);
 				maxVelocity 				= options.GetFloat(Resource.Styleable.TermometerView_maxVelocity, 5.0f);
 				accelerationFactor 			= options.GetFloat(Resource.Styleable.TermometerView_accelerationFactor, 0.1f);
 			}

@@ -13,6 +13,7 @@ namespace LanraRio
 		event Action<UserWithRoles> Register;
 
 		event Action SignIn;
+		event Action Destroyed;
 
 		void SetUserControlValues (UserWithRoles user);
 

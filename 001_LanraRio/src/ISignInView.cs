@@ -14,6 +14,7 @@ namespace LanraRio
 		event Action<UserWithRoles> SignIn;
 
 		event Action Register;
+		event Action Destroyed;
 
 		void SetUserControlValues (UserWithRoles user);
 

@@ -135,12 +135,15 @@ namespace LanraRio
 		private void GetLogsFromDataRepository ()
 		{
 			List<string> logHeaders = dataRepository.Files.GetAllLogHeaders();
-			logs.Clear();
-			foreach(string logHeader in logHeaders)
+			lock (logs)
 			{
-				Log newLog = new Log();
-				newLog.DeserializeLogHeader(logHeader);
-				logs.Add(newLog);
+				logs.Clear();
+				foreach(string logHeader in logHeaders)
+				{
+					Log newLog = new Log();
+					newLog.DeserializeLogHeader(logHeader);
+					logs.Add(newLog);
+				}
 			}
 		}
 	
@@ -164,7 +167,10 @@ namespace LanraRio
 			testLog.SpeedType = CyraNor.LogSpeedType.Normal;
 			testLog.DataVersionType = CyraNor.LogDataVersionType.StatusBytesFormat_9;
 	
-			logs.Add(testLog);
+			lock (logs)
+			{
+				logs.Add(testLog);
+			}
 			
 			testLog.ValuesData = new byte[testLog.SizeBytes];
 			for (int index = 0; index < testLog.SizeBytes; index++)
@@ -189,20 +195,31 @@ namespace LanraRio
 	
 		private void RemoveBoardLogs ()
 		{
-			logs.RemoveAll(l => l.Location == LogLocation.OnBoard);
+			lock (logs)
+			{
+				logs.RemoveAll(l => l.Location == LogLocation.OnBoard);
+			}
 		}
 		
 		public List<Log> GetLogs()
 		{
-			// Also reorders the stored list, newest first, so positions passed to GetLog(int)
-			// refer to this ordering.
-			logs = logs.OrderByDescending( l => l.CreationDate ).ToList();
-			return new List<Log>(logs);
+			lock (logs)
+			{
+				// Also reorders the stored list in place, newest first, so positions passed to
+				// GetLog(int) refer to this ordering and every thread keeps locking one list.
+				List<Log> ordered = logs.OrderByDescending( l => l.CreationDate ).ToList();
+				logs.Clear();
+				logs.AddRange(ordered);
+				return new List<Log>(logs);
+			}
 		}
 		
 		public Log GetLog (int logPosition)
 		{
-			return logs[logPosition];
+			lock (logs)
+			{
+				return logs[logPosition];
+			}
 		}
 	
 		public Log GetLogWithValues (int logPosition)
@@ -212,7 +229,10 @@ namespace LanraRio
 	
 		public Log GetLog (string logId)
 		{
-			return logs.FirstOrDefault(l => l.Id == logId);
+			lock (logs)
+			{
+				return logs.FirstOrDefault(l => l.Id == logId);
+			}
 		}
 	
 		public void DeleteLog (int selectedLogIndex)
@@ -238,7 +258,10 @@ namespace LanraRio
 				dataRepository.Files.DeleteLogData(log.FileName);
 			}
 
-			logs.Remove(log);
+			lock (logs)
+			{
+				logs.Remove(log);
+			}
 		}
 		
 		public void LogTranferredFromBoardError(Log engineLog)
@@ -269,41 +292,47 @@ namespace LanraRio
 		}
 		
 		/// <summary>
-		/// Runs on its own thread and edits the list without the lock, so a refresh can overlap
-		/// other list access.
+		/// Runs on its own thread. The lock on this collection lets one refresh run at a time, so
+		/// board logs are not listed twice; each list change takes the list's own lock.
 		/// </summary>
 		private void UpdateBoardLogsThread ()
 		{
-			RemoveBoardLogs();
-	
-			try
+			lock (this)
 			{
-				int logsCount = 0;
+				RemoveBoardLogs();
 	
-				// On any board failure the list keeps only the headers read so far; finally still
-				// raises Changed.
-				if (!board.AskForLogsCount(ref logsCount))
+				try
 				{
-					FireErrorOccurred(ErrorGetFromBoard);
-					return;
-				}
-				
-				for (int logIndex = 0; logIndex < logsCount; logIndex++)
-				{
-					Log newLog = new Log();
+					int logsCount = 0;
 	
-					if (!board.AskForLogHeader(newLog))
+					// On any board failure the list keeps only the headers read so far; finally still
+					// raises Changed.
+					if (!board.AskForLogsCount(ref logsCount))
 					{
 						FireErrorOccurred(ErrorGetFromBoard);
 						return;
 					}
+				
+					for (int logIndex = 0; logIndex < logsCount; logIndex++)
+					{
+						Log newLog = new Log();
 	
-					logs.Add(newLog);
+						if (!board.AskForLogHeader(newLog))
+						{
+							FireErrorOccurred(ErrorGetFromBoard);
+							return;
+						}
+	
+						lock (logs)
+						{
+							logs.Add(newLog);
+						}
+					}
 				}
-			}
-			finally
-			{
-				FireChanged();
+				finally
+				{
+					FireChanged();
+				}
 			}
 		}
 	
@@ -499,8 +528,8 @@ namespace LanraRio
 				CyraNor.StatusValuesConverter converter = new CyraNor.StatusValuesConverter();
 				
 				converter.EcuType = log.EcuType;
-				// Uses the board's engine data version, not the log's own DataVersionType.
-				converter.DataVersionType = BoardProgram.EngineLogDataVersionType;
+				// The log's own data version decides the packet layout.
+				converter.DataVersionType = log.DataVersionType;
 				converter.Speed = log.SpeedType;
 				converter.UserConfiguration = configuration;
 

@@ -37,14 +37,16 @@ namespace LanraRio
         }
 
         /// <summary>
-        /// This returns the shared instance, not a snapshot, so a caller can see later updates made
-        /// by SetLastLocation.
+        /// This returns a snapshot taken under the lock, so its latitude and longitude come from
+        /// one fix.
         /// </summary>
         public Location GetLastLocation()
         {
             lock (this)
             {
-                return lastLocation;
+                Location snapshot = new Location();
+                snapshot.Update(lastLocation);
+                return snapshot;
             }
         }
 

@@ -28,6 +28,7 @@ namespace LanraRio
 		public event Action Created = delegate {};
 		public event Action<UserWithRoles> Register = delegate {};
 		public event Action SignIn = delegate {};
+		public event Action Destroyed = delegate {};
 		
 		protected override void OnCreate(Bundle bundle)
 		{
@@ -148,6 +149,12 @@ namespace LanraRio
 					progressDialog.Dismiss();
 				}
 			});			
+		}
+		
+		protected override void OnDestroy ()
+		{
+			Destroyed ();
+			base.OnDestroy ();
 		}
 	}
 }

@@ -8,8 +8,8 @@ namespace LanraRio
 		private UserManager userManager;
 		
 		/// <summary>
-		/// Subscribes to the view and the user manager once at construction and never unsubscribes,
-		/// so the handlers live as long as those publishers.
+		/// Subscribes to the view and the user manager once at construction, and lets go of the
+		/// user manager when the view is destroyed, since the manager outlives it.
 		/// </summary>
 		public RegisterController (RegisterActivity activity, UserManager userManager)
 		{
@@ -17,6 +17,7 @@ namespace LanraRio
 			view.Created += HandleViewCreated;
 			view.Register += HandleViewRegister;
 			view.SignIn += HandleViewSignIn;
+			view.Destroyed += HandleViewDestroyed;
 				
 			this.userManager = userManager;
 			userManager.RegisterStarted += HandleRegisterStarted;
@@ -31,6 +32,14 @@ namespace LanraRio
 			// its caller first.
 			view.ShowSignInView ();
 			view.Close ();
+		}
+
+		private void HandleViewDestroyed ()
+		{
+			userManager.RegisterStarted -= HandleRegisterStarted;
+			userManager.RegisterStopped -= HandleRegisterStopped;
+			userManager.RegisterSuccess -= HandleRegisterSuccess;
+			userManager.RegisterFailed -= HandleRegisterFailed;
 		}
 
 		private void HandleViewRegister (UserWithRoles user)

@@ -145,9 +145,10 @@ namespace LanraRio {
                 }
 
                 remoteDevicesManager.UpdateDevices(remoteDevices, userManager.User.UserName);
-                var messagesForMe = remoteDevicesManager.GetMyself().Messages;
-                // A device with no messages yields null, which is replaced by an empty list so
-                // Transfer always receives one.
+                var myself = remoteDevicesManager.GetMyself();
+                var messagesForMe = myself != null ? myself.Messages : null;
+                // A device with no messages, or no entry for this device, yields null, which is
+                // replaced by an empty list so Transfer always receives one.
                 if(messagesForMe == null) {
                     messagesForMe = new List<Message>();
                 }

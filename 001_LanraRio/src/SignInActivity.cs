@@ -25,6 +25,7 @@ namespace LanraRio
 		public event Action 				Created;
 		public event Action<UserWithRoles> 	SignIn;
 		public event Action 				Register;
+		public event Action 				Destroyed;
 		
 		protected override void OnCreate (Bundle bundle)
 		{
@@ -167,6 +168,15 @@ namespace LanraRio
 			{
 				Register();
 			}
+		}
+
+		protected override void OnDestroy()
+		{
+			if(Destroyed != null)
+			{
+				Destroyed();
+			}
+			base.OnDestroy();
 		}
 	}
 }

@@ -10,8 +10,8 @@ namespace LanraRio
 		UserManager	userManager;
 		
 		/// <summary>
-		/// The constructor subscribes to both view and manager events. Nothing unsubscribes, so
-		/// handlers live as long as both objects.
+		/// The constructor subscribes to both view and manager events. The manager outlives the
+		/// view, so its events are let go when the view is destroyed.
 		/// </summary>
 		public SignInController(SignInActivity activity, UserManager userManager)
 		{
@@ -20,12 +20,21 @@ namespace LanraRio
 			view.Created 	+= HandleViewCreated;
 			view.SignIn 	+= HandleViewSignIn;
 			view.Register	+= HandleViewRegister;
+			view.Destroyed	+= HandleViewDestroyed;
 			
 			this.userManager = userManager;
 			userManager.SignInStarted += HandleSignInStarted;
 			userManager.SignInStopped += HandleSignInStopped;
 			userManager.SignInSuccess += HandleSignInSuccess;
 			userManager.SignInFailed  += HandleSignInFailed;
+		}
+
+		void HandleViewDestroyed()
+		{
+			userManager.SignInStarted -= HandleSignInStarted;
+			userManager.SignInStopped -= HandleSignInStopped;
+			userManager.SignInSuccess -= HandleSignInSuccess;
+			userManager.SignInFailed  -= HandleSignInFailed;
 		}
 
 		void HandleViewRegister()
