@@ -362,6 +362,7 @@ namespace LanraRio.Tests
                 Assert.Contains("Connection lost", b.Events);
                 Assert.False(b.Board.IsConnected);
                 Assert.Empty(BoardLogs(b));
+                b.WaitFor(() => Field(b.Connector, "socket").GetValue(b.Connector) == null);
             }
         }
 

@@ -133,6 +133,30 @@ namespace LanraRio.Tests
         }
 
         [Fact]
+        public void TableSectionsSpanTheAxisRangeFromItsMinimum()
+        {
+            var axis = new DataTableAxis { SectionsCount = 30, StatusValue = new StatusValuesCollection()[StatusValueType.Pressure] };
+            StatusValue pressure = new StatusValuesCollection()[StatusValueType.Pressure];
+
+            pressure.BaseValue = -3.5f;
+            axis.SetValue(pressure);
+            Assert.Equal(0, axis.SectionIndex);
+            pressure.BaseValue = 252f;
+            axis.SetValue(pressure);
+            Assert.Equal(29, axis.SectionIndex);
+        }
+
+        [Fact]
+        public void CopiedConfigurationKeepsItsOwnLambdaCalibration()
+        {
+            var configuration = new UserConfiguration();
+
+            configuration.GetCopy().LambdaCalibration.A = 1f;
+
+            Assert.Equal(new LambdaCalibration().A, configuration.LambdaCalibration.A);
+        }
+
+        [Fact]
         public void AlarmIsActiveAtAndAboveItsThresholdAndReportsOnlyChanges()
         {
             StatusValue egt = new StatusValuesCollection()[StatusValueType.Egt];

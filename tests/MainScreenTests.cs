@@ -124,7 +124,8 @@ namespace LanraRio.Tests
         [Fact]
         public void PhoneLogIsListedSavedAsCsvAndDeletedAfterConfirmation()
         {
-            var log = PlacePhoneLog(0);
+            // A log of an older data version than the board's.
+            var log = PlacePhoneLog(0, LogDataVersionType.StatusBytesFormat_8);
             var header = Path.Combine(StandIn.FilesFolder, "logHeaders", log.FileName);
             Launch();
 
@@ -132,7 +133,7 @@ namespace LanraRio.Tests
             PickItem(Resource.Id.logsListView, 0);
             Pick(Resources.ViewLogCommandSaveAsCsvFile);
             Assert.Contains(Resources.ViewLogCommandSaveAsCsvFileSuccess, Screen.Toasts);
-            Assert.True(File.Exists(Path.Combine(StandIn.ExternalStorageFolder, "LanraRio", log.CsvFileName)));
+            Assert.Equal(1 + log.ValuePacketsCount, File.ReadAllLines(Path.Combine(StandIn.ExternalStorageFolder, "LanraRio", log.CsvFileName)).Length);
 
             PickItem(Resource.Id.logsListView, 0);
             Pick(Resources.ViewLogCommandDelete);

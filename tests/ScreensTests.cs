@@ -85,6 +85,10 @@ namespace LanraRio.Tests
             Tap(Resource.Id.registerAcceptTermsCheckbox);
             Tap(Resource.Id.registerButton);
             Until(() => Screen.Current is LanraRioActivity && Text(Resource.Id.account) == userName);
+
+            // The closed screen's controller no longer listens to the app's user manager.
+            var userManager = (UserManager)Field(LanraRioActivity.GetController(), "userManager").GetValue(LanraRioActivity.GetController());
+            Until(() => Field(userManager, "RegisterSuccess").GetValue(userManager) == null);
         }
 
         [Fact]

@@ -247,21 +247,28 @@ namespace LanraRio.Tests
         public void RemoteCommandsTypedOnTheServerReachTheBoard()
         {
             var phone = PhoneWithBoard(new byte[46]);
-            var cleared = new ManualResetEventSlim();
+            int cleared = 0;
             var keepClearedChanged = new ManualResetEventSlim();
-            phone.Board.DTCCodesCleared += cleared.Set;
+            phone.Board.DTCCodesCleared += () => Interlocked.Increment(ref cleared);
             phone.Board.KeepClearedDTCChanged += keepClearedChanged.Set;
-            // Location sharing stays off: the server hands the clear command on only then.
             StartOnlineLog(phone);
             Wait(() => phone.RemoteDevicesManager.GetMyself() != null, "the device known to the server");
 
             server.Process.Type("cleardtc " + phone.UserName);
-            Assert.True(cleared.Wait(WaitTimeout), "DTC cleared");
+            Wait(() => cleared == 1, "DTC cleared");
             server.Process.Type("keepcleareddtc " + phone.UserName + " on");
             Assert.True(keepClearedChanged.Wait(WaitTimeout), "keep-cleared DTC changed");
 
             Assert.True(phone.Board.KeepClearedDTC);
             Wait(() => board.Lines.Any(line => line.StartsWith("i# -> ")), "the clear at the board");
+
+            // With location shared too, the command is still handed on.
+            ShareLocation(phone);
+            server.Process.Type("cleardtc " + phone.UserName);
+            Wait(() => cleared == 2, "DTC cleared with location shared");
+
+            // A device list without this device runs no command.
+            phone.RemoteDevicesManager.UpdateDevices(new List<RemoteDevice> { new RemoteDevice { UserName = NewUserName() } }, phone.UserName);
         }
 
         // Job 6
@@ -327,6 +334,20 @@ namespace LanraRio.Tests
             Assert.Equal(MessageStatus.Sent, storedAtA.Status);
             Assert.Equal(MessageStatus.Received, storedAtB.Status);
             Assert.Equal("once", storedAtB.Content);
+        }
+
+        [Fact]
+        public void MessageDeletedBeforeItsTransferIsStillMarkedSent()
+        {
+            var phone = SignedInPhone();
+            var message = new Message { From = phone.UserName, To = NewUserName(), Content = "gone" };
+            phone.Messages.AddMessage(message);
+            phone.Messages.DeleteMessage(message);
+
+            phone.Messages.Transfer(new List<Message> { message }, new List<Message>());
+
+            Assert.Equal(MessageStatus.Sent, message.Status);
+            Assert.Empty(phone.Messages.GetMessages());
         }
 
         [Fact]

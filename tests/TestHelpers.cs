@@ -99,17 +99,17 @@ namespace LanraRio.Tests
         }
 
         /// <summary>A phone engine log of 50 packets with the RPM in each, placed as a download leaves it.</summary>
-        public static Log PlacePhoneLog(int rpm)
+        public static Log PlacePhoneLog(int rpm, LogDataVersionType dataVersion = LogDataVersionType.StatusBytesFormat_9)
         {
             var log = new Log
             {
                 Vin = "VIN456789012", EngineNumber = "E1234567", SerialNumber = "0011223344",
                 Ticks = new DateTime(2024, 5, 6, 7, 8, 0).Ticks, ValuePacketsCount = 50,
                 SpeedType = LogSpeedType.Normal, EcuType = LogEcuType.Siemens, Type = LogType.Engine,
-                DataVersionType = LogDataVersionType.StatusBytesFormat_9,
+                DataVersionType = dataVersion,
             };
             var data = new byte[log.SizeBytes];
-            for (int i = 0; i < data.Length; i += 46)
+            for (int i = 0; i < data.Length; i += LogDataVersion.GetValuePacketSize(dataVersion))
             {
                 data[i + 6] = (byte)(rpm % 256);
                 data[i + 7] = (byte)(rpm / 256);
