@@ -89,6 +89,19 @@ namespace LanraRio.Tests
         }
 
         [Fact]
+        public void AutoStartOnlineLocationActionShowsTheNewSetting()
+        {
+            Launch();
+            var index = Array.FindIndex(Items(Resource.Id.actionsListView), item => item.StartsWith(Resources.ViewUserActionNameAutoStartOnlineLocation));
+
+            PickItem(Resource.Id.actionsListView, index);
+            Assert.Equal(Resources.ViewUserActionSwitchableOff, TopDialog().Message);
+            Press(DialogButtonType.Positive);
+            PickItem(Resource.Id.actionsListView, index);
+            Until(() => Screen.TopDialog != null && ((AlertDialog)Screen.TopDialog).Message == Resources.ViewUserActionSwitchableOn);
+        }
+
+        [Fact]
         public void BankValueChoiceAlarmAndTheOneAndOnlyBank()
         {
             Launch();
