@@ -98,7 +98,7 @@ namespace LanraRio.Tests
             Assert.Equal(Resources.ViewUserActionSwitchableOff, TopDialog().Message);
             Press(DialogButtonType.Positive);
             PickItem(Resource.Id.actionsListView, index);
-            Until(() => Screen.TopDialog != null && ((AlertDialog)Screen.TopDialog).Message == Resources.ViewUserActionSwitchableOn);
+            Assert.Equal(Resources.ViewUserActionSwitchableOn, TopDialog().Message);
         }
 
         [Fact]

@@ -87,7 +87,8 @@ namespace LanraRio.Tests
             Until(() => Screen.Current is LanraRioActivity && Text(Resource.Id.account) == userName);
 
             // The closed screen's controller no longer listens to the app's user manager.
-            var userManager = (UserManager)Field(LanraRioActivity.GetController(), "userManager").GetValue(LanraRioActivity.GetController());
+            var controller = LanraRioActivity.GetController();
+            var userManager = (UserManager)Field(controller, "userManager").GetValue(controller);
             Until(() => Field(userManager, "RegisterSuccess").GetValue(userManager) == null);
         }
 
