@@ -24,7 +24,7 @@ namespace Android.Runtime
 			set { dataFolder = value; }
 		}
 
-		/// <summary>LANRARIO_APP: the folder 001_LanraRio (Resources/, Assets/); default found by walking up from the running assembly.</summary>
+		/// <summary>LANRARIO_APP: the folder LanraRio (Resources/, Assets/); default found by walking up from the running assembly.</summary>
 		public static string AppFolder {
 			get { return appFolder ?? Environment.GetEnvironmentVariable("LANRARIO_APP") ?? (appFolder = FindAppFolder()); }
 			set { appFolder = value; }
@@ -52,11 +52,11 @@ namespace Android.Runtime
 		static string FindAppFolder()
 		{
 			for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent) {
-				var candidate = Path.Combine(dir.FullName, "001_LanraRio");
-				if (Directory.Exists(candidate))
+				var candidate = Path.Combine(dir.FullName, "LanraRio");
+				if (Directory.Exists(Path.Combine(candidate, "Resources")))
 					return candidate;
 			}
-			return "001_LanraRio";
+			return "LanraRio";
 		}
 	}
 
