@@ -11,7 +11,7 @@ namespace CyraNor
         /// <summary>
         /// The ADC reports this value when a reading is unavailable; callers then get 0.
         /// </summary>
-        private const Int16 AdcDataNotAvailAble = 4095;
+        private const Int16 AdcDataNotAvailable = 4095;
         private const float SensorHeatingTop2GroundVoltageSourceSink_V = 0.29411766f;
         private const float SensorHeatingCurrent_A = 0.00775f;
         private const float Ip_ResistanceGround2Us_Ohm = 1052.3f;
@@ -62,7 +62,7 @@ namespace CyraNor
 
         public float CalculateTemperature(Int16 ur_adc)
         {
-            if (ur_adc == AdcDataNotAvailAble) //not available
+            if (ur_adc == AdcDataNotAvailable) //not available
                 return 0;
             else
                 return ApproximateTemperature(CalculateResistance(ur_adc));
@@ -82,7 +82,7 @@ namespace CyraNor
 
         public float CalculateLambda(Int16 ua_adc)
         {
-            if (ua_adc == AdcDataNotAvailAble) // not available
+            if (ua_adc == AdcDataNotAvailable) // not available
                 return 0;
             else
                 return ApproximateLambda(CalculateLambdaCurrent_mA(ua_adc));
@@ -96,7 +96,7 @@ namespace CyraNor
         private float LinePassingThroughTwoPointsEquation(float x, TwoPoints twoPoints)
         {
             // Inputs outside the table extrapolate the first or last segment instead of clamping.
-            return (twoPoints.Y2 - twoPoints.Y1) * (x - twoPoints.X1) / (twoPoints.X2 - twoPoints.X1) + twoPoints.Y1; ;
+            return (twoPoints.Y2 - twoPoints.Y1) * (x - twoPoints.X1) / (twoPoints.X2 - twoPoints.X1) + twoPoints.Y1;
         }
 
         private float CalculateLambdaCurrent_mA(Int16 ua_adc)

@@ -58,12 +58,9 @@ namespace CyraNor
         {
             convertedLines.Clear();
 
-            StatusValueType statusValueType;
-
             foreach(StatusValueType destinationValueType in LogDataVersion.GetDestinationValuesOrder(statusValuesConverter.DataVersionType))
             {
-                statusValueType = destinationValueType;
-                AddAsSemicolonString(statusValuesConverter.StatusValues[statusValueType].LabelWithUnit);
+                AddAsSemicolonString(statusValuesConverter.StatusValues[destinationValueType].LabelWithUnit);
             }
             AddNewLine();
 
@@ -71,8 +68,7 @@ namespace CyraNor
             {
                 foreach (StatusValueType destinationValueType in LogDataVersion.GetDestinationValuesOrder(statusValuesConverter.DataVersionType))
                 {
-                    statusValueType = destinationValueType;
-                    AddAsSemicolonString(statusValuesConverter.StatusValues[statusValueType].ValueFormatted);
+                    AddAsSemicolonString(statusValuesConverter.StatusValues[destinationValueType].ValueFormatted);
                 }
                 AddNewLine();
             }

@@ -67,7 +67,7 @@ namespace CyraNor
         public void Set(Byte[] jetNozzleTiltData)
         {
             Type = (JetNozzleTiltType)jetNozzleTiltData[0];
-            Speed = (int)jetNozzleTiltData[1];
+            Speed = jetNozzleTiltData[1];
         }
     }
 }

@@ -93,10 +93,10 @@ namespace CyraNor
         }
 
         /// <summary>
-        /// Despite the name, this returns the interval between packets in seconds, not a frequency.
-        /// Slow gives 0.1 s, and any other speed gives 0.05 s. CANbytes throws here.
+        /// Returns the interval between packets in seconds.
+        /// Normal gives 0.1 s, and any other speed gives 0.05 s. CANbytes throws here.
         /// </summary>
-        public static float GetTimeFrequency(LogDataVersionType type, LogSpeedType logSpeed)
+        public static float GetTimeInterval(LogDataVersionType type, LogSpeedType logSpeed)
         {
             switch (type)
             {
@@ -109,8 +109,8 @@ namespace CyraNor
                 case LogDataVersionType.StatusBytesFormat_6tp:
                 case LogDataVersionType.StatusBytesFormat_7:
                 case LogDataVersionType.StatusBytesFormat_8:
-                case LogDataVersionType.StatusBytesFormat_9: return logSpeed == LogSpeedType.Normal ? (float)0.1 : (float)0.050;
-                default: throw new Exception("GetTimeFrequency unhandled LogDataVersionType " + type.ToString());
+                case LogDataVersionType.StatusBytesFormat_9: return logSpeed == LogSpeedType.Normal ? 0.1f : 0.05f;
+                default: throw new Exception("GetTimeInterval unhandled LogDataVersionType " + type.ToString());
             }
         }
 
@@ -120,7 +120,7 @@ namespace CyraNor
         /// </summary>
         public static float GetValuePacketsCountPerSecond(LogDataVersionType type, LogSpeedType logSpeed)
         {
-            return 1 / GetTimeFrequency(type, logSpeed);
+            return 1 / GetTimeInterval(type, logSpeed);
         }
     }
 }

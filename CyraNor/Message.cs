@@ -118,20 +118,20 @@ namespace CyraNor
         /// </summary>
         public static Message Deserialize(String data)
         {
-            Message messageFromDeserialize = new Message();
+            Message message = new Message();
             try
             {
                 String[] lines = data.Split(new String[] { Environment.NewLine }, StringSplitOptions.None);
-                messageFromDeserialize.From = lines[0];
-                messageFromDeserialize.To = lines[1];
-                messageFromDeserialize.DateTimeUTC.UTCString = lines[2];
-                messageFromDeserialize.Status = (MessageStatus)Enum.Parse(typeof(MessageStatus), lines[3]);
+                message.From = lines[0];
+                message.To = lines[1];
+                message.DateTimeUTC.UTCString = lines[2];
+                message.Status = (MessageStatus)Enum.Parse(typeof(MessageStatus), lines[3]);
                 // Lines from index 4 onward are rejoined, restoring content that contains
                 // newlines.
-                messageFromDeserialize.Content = String.Join(Environment.NewLine, lines.ToList().GetRange(4, lines.Length - 4).ToArray());
+                message.Content = String.Join(Environment.NewLine, lines.ToList().GetRange(4, lines.Length - 4).ToArray());
             }
             catch { }
-            return messageFromDeserialize;
+            return message;
         }
 
         public String DateTimeUTCToString

@@ -54,24 +54,24 @@ namespace CyraNor
         /// <summary>
         /// Inverse of ConvertValueFromMetric, with the same grouping of value types.
         /// </summary>
-        public Single ConvertValueToMetric(Single metricValue, StatusValueType valueType)
+        public Single ConvertValueToMetric(Single value, StatusValueType valueType)
         {
             switch (valueType)
             {
                 case StatusValueType.Pressure:
                 case StatusValueType.FuelPressure:
-                    return ConvertPressureToMetric(metricValue);
+                    return ConvertPressureToMetric(value);
                 case StatusValueType.Afr:
-                    return ConvertAfrToMetric(metricValue);
+                    return ConvertAfrToMetric(value);
                 case StatusValueType.TempEngine:
                 case StatusValueType.TempExhaust:
                 case StatusValueType.TempIntake:
                 case StatusValueType.Egt:
-                    return ConvertTempToMetric(metricValue);
+                    return ConvertTempToMetric(value);
                 case StatusValueType.Rpm:
                 case StatusValueType.Throttle:
                 default:
-                    return JustLeaveTheSame(metricValue);
+                    return JustLeaveTheSame(value);
             }
         }
 

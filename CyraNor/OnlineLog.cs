@@ -51,11 +51,11 @@ namespace CyraNor
         /// <summary>
         /// The data array is shared by reference, not copied.
         /// </summary>
-        public void Update(OnlineLog udpatedOnlineLog)
+        public void Update(OnlineLog updatedOnlineLog)
         {
-            this.DataVersion = udpatedOnlineLog.DataVersion;
-            this.EcuType = udpatedOnlineLog.EcuType;
-            this.Data = udpatedOnlineLog.Data;
+            this.DataVersion = updatedOnlineLog.DataVersion;
+            this.EcuType = updatedOnlineLog.EcuType;
+            this.Data = updatedOnlineLog.Data;
         }
 
         /// <summary>

@@ -38,8 +38,7 @@ namespace CyraNor
 
                 for (int i = 0; i < PidsCount; i++)
                 {
-                    bool flag = (((integerValue & (1 << i)) >> i) == 1);
-                    pidAvailability[i] = flag;
+                    pidAvailability[i] = (((integerValue & (1 << i)) >> i) == 1);
                 }
             }
         }
@@ -51,8 +50,7 @@ namespace CyraNor
 
         public bool IsPIDAvailable(int pidIndex)
         {
-            bool flag = pidAvailability[pidIndex];
-            return flag;
+            return pidAvailability[pidIndex];
         }
     }
 }

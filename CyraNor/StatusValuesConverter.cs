@@ -84,7 +84,7 @@ namespace CyraNor
                     break;
                 case StatusValueType.Timestamp:
                     // Example: with a frequency of 0.1 on line 25, the timestamp is 2.5.
-                    statusValue.BaseValue = LogDataVersion.GetTimeFrequency(DataVersionType, Speed) * byteDataLineNumber;
+                    statusValue.BaseValue = LogDataVersion.GetTimeInterval(DataVersionType, Speed) * byteDataLineNumber;
                     break;               
             }
         }
@@ -121,7 +121,7 @@ namespace CyraNor
                     if (EcuType == LogEcuType.Bosch)
                     {
                         statusValue.BaseValue = byteData[byteDataIndex] - 70;
-                        statusValue.BaseValue = CorrectBoshTempExhaust(statusValue.BaseValue);
+                        statusValue.BaseValue = CorrectBoschTempExhaust(statusValue.BaseValue);
                     }
                     byteDataIndex++;
                     break;
@@ -251,14 +251,14 @@ namespace CyraNor
                 case StatusValueType.DtcCode:
                     // Bytes 0x01 0x23 become the code "P0123"; two zero bytes mean no code and
                     // give an empty text.
-                    string bytes = byteData[byteDataIndex].ToString("X2") + byteData[byteDataIndex + 1].ToString("X2");
-                    if (bytes == "0000")
+                    string hexCode = byteData[byteDataIndex].ToString("X2") + byteData[byteDataIndex + 1].ToString("X2");
+                    if (hexCode == "0000")
                     {
                         statusValue.TextValue = "";
                     }
                     else
                     {
-                        statusValue.TextValue = "P" + bytes;
+                        statusValue.TextValue = "P" + hexCode;
                     }
                     byteDataIndex += 2;
                     break;
@@ -282,15 +282,15 @@ namespace CyraNor
                     byteDataIndex += 2;
                     break;
                 case StatusValueType.FuelPressure:
-                    short dataValue2 =BitConverter.ToInt16(byteData, byteDataIndex);
-                    float avDataValueV = cj125Calculator.CalculateVoltageFromADC_V(dataValue2);
+                    short fuelPressureAdcValue =BitConverter.ToInt16(byteData, byteDataIndex);
+                    float fuelPressureVoltage = cj125Calculator.CalculateVoltageFromADC_V(fuelPressureAdcValue);
 
                     // Voltages below 0.5 are clamped to 0; otherwise each volt above 0.5 adds
                     // 1000, so 1.5 V gives 1000.
-                    if (avDataValueV < 0.5)
+                    if (fuelPressureVoltage < 0.5)
                         statusValue.BaseValue = 0;
                     else
-                        statusValue.BaseValue = (avDataValueV - 0.5f) * 1000;
+                        statusValue.BaseValue = (fuelPressureVoltage - 0.5f) * 1000;
                     byteDataIndex += 2;
                     break;
                 case StatusValueType.PedalPosition:
@@ -309,10 +309,10 @@ namespace CyraNor
                     byteDataIndex += 2;
                     break;
                 case StatusValueType.Sensor2:
-                    int dataValue1 = BitConverter.ToInt16(byteData, byteDataIndex);
+                    int sensor2AdcValue = BitConverter.ToInt16(byteData, byteDataIndex);
                     // Treats the value as a 10-bit ADC reading against 3.3 V, doubled. Example:
                     // 1023 gives 6.6.
-                    statusValue.BaseValue = (dataValue1 / 1023.0f) * 3.3f * 2;
+                    statusValue.BaseValue = (sensor2AdcValue / 1023.0f) * 3.3f * 2;
                     byteDataIndex += 2;
                     break;
                 default:
@@ -323,13 +323,13 @@ namespace CyraNor
           
         }
 
-        private float CorrectBoshTempEngine(float engineTemp)
+        private float CorrectBoschTempEngine(float engineTemp)
         {
             return engineTemp * 88.0f / 103.0f * 91.0f / 95.0f;
         }
-        private float CorrectBoshTempExhaust(float engineTemp)
+        private float CorrectBoschTempExhaust(float exhaustTemp)
         {
-            return engineTemp * 50.0f / 59.0f * 28.0f / 25.0f;
+            return exhaustTemp * 50.0f / 59.0f * 28.0f / 25.0f;
         }
 
         private float CorrectTemp(float engineTemp, float zeroCorrectionPoint, float value, float correctValue)
