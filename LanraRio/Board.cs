@@ -492,13 +492,13 @@ namespace LanraRio
                 jetNozzleTilt.Set(jetNozzleTiltData);
                 nextVarIndex += 2;
 
-                byte[] pidAvailabilityData = new byte[2];
-                Array.Copy(answer, nextVarIndex, pidAvailabilityData, 0, 2);
+                byte[] pidAvailabilityData = new byte[PIDAvailability.BytesCount];
+                Array.Copy(answer, nextVarIndex, pidAvailabilityData, 0, PIDAvailability.BytesCount);
                 pidAvailability.BytesData = pidAvailabilityData;
                 // PIDAvailabilityChanged fires on every status read, even when the bits are the
                 // same as before.
                 FirePIDAvailabilityChanged();
-                nextVarIndex += 2;
+                nextVarIndex += PIDAvailability.BytesCount;
 
                 vin = "";
                 for(int i = 0; i <vinLength; i++)
@@ -886,12 +886,10 @@ namespace LanraRio
                     nextVarIndex++;
                 }
 
-                long ticks = BitConverter.ToInt64(answer, nextVarIndex);
-                log.Ticks = ticks;
+                log.Ticks = BitConverter.ToInt64(answer, nextVarIndex);
                 nextVarIndex += 8;
 
-                int logValuesCountOffset = answer.Length - 4;
-                nextVarIndex = logValuesCountOffset;
+                nextVarIndex = answer.Length - 4;
                 // The packet count is a little-endian 16-bit value in the first two of the last
                 // four header bytes. For example, the bytes 0x34, 0x12 give 0x1234, which is 4660
                 // packets. Its position is taken from the end of the answer, not from
@@ -1218,7 +1216,7 @@ namespace LanraRio
             command[nextVarIndex] = (byte)'K';
             nextVarIndex++;
             // Exactly two PID bytes go between 'K' and '#'.
-            for(int i = 0; i < 2; i++)
+            for(int i = 0; i < PIDAvailability.BytesCount; i++)
             {
                 command[nextVarIndex] = pidBits[i];
                 nextVarIndex++;

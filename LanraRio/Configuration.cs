@@ -61,10 +61,10 @@ namespace LanraRio
 		{
 			// Values other than the two known units are left unchanged but still saved and
 			// reported as changed.
-			if ((int)AfrUnitType == (int)AfrUnitType.AFR)
+			if (AfrUnitType == AfrUnitType.AFR)
 			{
 				AfrUnitType = AfrUnitType.Lambda;
-			} else if ((int)AfrUnitType == (int)AfrUnitType.Lambda)
+			} else if (AfrUnitType == AfrUnitType.Lambda)
 			{
 				AfrUnitType = AfrUnitType.AFR;
 			}
@@ -79,10 +79,10 @@ namespace LanraRio
 		
 		public void ChangePressureUnitType ()
 		{
-			if ((int)PressureUnitType == (int)PressureUnitType.kPa)
+			if (PressureUnitType == PressureUnitType.kPa)
 			{
 				PressureUnitType = PressureUnitType.psi;
-			} else if ((int)PressureUnitType == (int)PressureUnitType.psi)
+			} else if (PressureUnitType == PressureUnitType.psi)
 			{
 				PressureUnitType = PressureUnitType.kPa;
 			}
@@ -97,10 +97,10 @@ namespace LanraRio
 		
 		public void ChangeTemperatureUnitType ()
 		{
-			if ((int)TemperatureUnitType == (int)TemperatureUnitType.C)
+			if (TemperatureUnitType == TemperatureUnitType.C)
 			{
 				TemperatureUnitType = TemperatureUnitType.F;
-			} else if ((int)TemperatureUnitType == (int)TemperatureUnitType.F)
+			} else if (TemperatureUnitType == TemperatureUnitType.F)
 			{
 				TemperatureUnitType = TemperatureUnitType.C;
 			}
@@ -115,10 +115,10 @@ namespace LanraRio
 		
 		public void ChangeDecimalSeparatorType ()
 		{
-			if ((int)DecimalSeparatorType == (int)DecimalSeparatorType.Dot)
+			if (DecimalSeparatorType == DecimalSeparatorType.Dot)
 			{
 				DecimalSeparatorType = DecimalSeparatorType.Comma;
-			} else if ((int)DecimalSeparatorType == (int)DecimalSeparatorType.Comma)
+			} else if (DecimalSeparatorType == DecimalSeparatorType.Comma)
 			{
 				DecimalSeparatorType = DecimalSeparatorType.Dot;
 			}
@@ -158,8 +158,7 @@ namespace LanraRio
 		/// </summary>
 		public void ChangeLambdaCalibration (LambdaCalibration lambdaCalibration)
 		{
-			var changed = LambdaCalibration.Change (lambdaCalibration);
-			if (changed)
+			if (LambdaCalibration.Change (lambdaCalibration))
 			{
 				Save ();
 				

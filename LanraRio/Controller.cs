@@ -123,11 +123,10 @@ namespace LanraRio
             // A click on an unknown user shows nothing.
             if (remoteDevice != null)
             {
-                string raw = Resources.ViewMapUserInfoMessage;
                 // The format slots are {0} a line break, {1} the name with an online marker when
                 // online, {2} latitude, {3} longitude and {4} the last update in local time as
                 // yyyy-MM-dd HH:mm.
-                string message = string.Format(raw, Environment.NewLine,
+                string message = string.Format(Resources.ViewMapUserInfoMessage, Environment.NewLine,
                     remoteDevice.UserName + (remoteDevice.Online ? " " + Resources.ViewChatRecipientOnlineMarker : ""),
                                                remoteDevice.Location.Latitude.ToString(),
                                                remoteDevice.Location.Longitude.ToString(),
@@ -607,7 +606,7 @@ namespace LanraRio
             dataRepository = new AndroidDataRepository
                 {
                     AssetManager = lanraRioActivity.Assets,
-                    SharedPreferences = lanraRioActivity.GetSharedPreferences("LanraRio", 0),
+                    SharedPreferences = lanraRioActivity.GetSharedPreferences("LanraRio", Android.Content.FileCreationMode.Private),
                     RootFolderPath = lanraRioActivity.FilesDir.AbsolutePath,
                 };
 
@@ -1369,7 +1368,7 @@ namespace LanraRio
                     view.StopBankAnimation(banks.OneAndOnlyBankIndex);
             }
             else
-                view.StopBankAnimation(-1);
+                view.StopBankAnimation(banks.OneAndOnlyBankIndex);
         }
 
         private void HandleBoardScanSpeedChanged()
@@ -1490,8 +1489,7 @@ namespace LanraRio
             var value = engineStatusInquirer.Values[StatusValueType.DtcCode];
             // The check engine image is lit whenever the value carries any non-empty text. Null
             // and "" both count as clear.
-            bool set = value.TextValue != null && value.TextValue != "";
-            view.SetEngineCheckImage(set);
+            view.SetEngineCheckImage(value.TextValue != null && value.TextValue != "");
         }
 
         private void ViewSetDisconnectedEngineCheckImage()
@@ -1530,7 +1528,7 @@ namespace LanraRio
                 // Bank index -1 addresses the single enlarged "one and only" bank rather than a
                 // slot in the bank grid. Only that bank also feeds the chart, with the value's
                 // minimum and maximum as its bounds.
-                view.SetBankValue(-1, value.ValueFormattedWithUnit);
+                view.SetBankValue(banks.OneAndOnlyBankIndex, value.ValueFormattedWithUnit);
                 view.AddChartValue(value.Value, value.MinimumValue, value.MaximumValue);
             }
             else
@@ -1559,7 +1557,7 @@ namespace LanraRio
             // The enlarged bank is labelled separately through index -1, in addition to its grid
             // slot.
             if (banks.IsOneAndOnlyBankSelected)
-                view.SetBankLabel(-1,
+                view.SetBankLabel(banks.OneAndOnlyBankIndex,
                     engineStatusInquirer.Values[banks.OneAndOnlyBank.ValueType].LabelWithPIDAvailability);
         }
 

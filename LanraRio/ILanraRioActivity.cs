@@ -110,7 +110,7 @@ namespace LanraRio
 
 		event Action<int> LogClicked;
 
-		void ShowLogCommands (string logsCommandsTitle, string[] logsList);
+		void ShowLogCommands (string logsCommandsTitle, string[] logCommandsList);
 
 		event Action<int, int> LogCommandSelected;
 

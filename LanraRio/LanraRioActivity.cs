@@ -255,9 +255,9 @@ namespace LanraRio
 			ShowItems(selectionTitle, valuesTypesList, which => BankValueTypeSelected(bankIndex, which));
 		}
 
-		public void ShowLogCommands(string logsCommandsTitle, string[] logsList)
+		public void ShowLogCommands(string logsCommandsTitle, string[] logCommandsList)
 		{
-			ShowItems(logsCommandsTitle, logsList, which => LogCommandSelected(logIndex, which));
+			ShowItems(logsCommandsTitle, logCommandsList, which => LogCommandSelected(logIndex, which));
 		}
 
 		public void ShowUserActionChildren(string userActionChildrenTitle, List<UserAction> userActionChildrenList)
