@@ -36,8 +36,7 @@ namespace LanraRio
 			base.OnCreate (bundle);
 			chart = new TChart (ApplicationContext);
             chart.Zoom.Style = ZoomStyles.Classic;
-			BlackIsBackTheme theme = new BlackIsBackTheme(chart.Chart);
-			theme.Apply();
+			new BlackIsBackTheme(chart.Chart).Apply();
 			Type seriesType = Utils.SeriesTypesOf[0];
 			chart.Header.Visible = false;
 			chart.Legend.Alignment = LegendAlignments.Bottom;
@@ -48,14 +47,12 @@ namespace LanraRio
 			SetContentView(chart);
 			// Dialog themes wrap content by default; this stretches the window to fill the screen.
 			Window.SetLayout(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.FillParent);
-			Bundle bundleReceived = Intent.Extras;
-			var logsCollectionIndex = bundleReceived.GetInt(LogsCollection.IndexKey);
+			var logsCollectionIndex = Intent.Extras.GetInt(LogsCollection.IndexKey);
 			controller = LanraRioActivity.GetController ().CreateAfrChartController (this, logsCollectionIndex);
 			// Created is raised on a worker thread so loading the log's points does not block
 			// OnCreate; handlers therefore run off the UI thread, and the chart calls below post
 			// their work to it.
-			System.Threading.Thread th = new System.Threading.Thread (FireCreatedThread);
-			th.Start();
+			new System.Threading.Thread (FireCreatedThread).Start();
 		}
 
 		private void FireCreatedThread() {

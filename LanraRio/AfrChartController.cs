@@ -31,8 +31,7 @@ namespace LanraRio
 				int i = 0;
 				view.BeginAddingPoints();
 				while (converter.ConvertSingleLine ()) {
-					// Only every 10th converted line is plotted, so 1280 lines fill the 128-sample
-					// chart once.
+					// Only every 10th converted line is plotted.
 					if (i % 10 == 0) {
 						float afr = converter.StatusValues[StatusValueType.Afr].Value;												
 						// RPM is divided by 1000 so it is plotted in thousands, on a scale near

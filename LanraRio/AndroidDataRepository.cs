@@ -48,10 +48,10 @@ namespace LanraRio
 		{
 			var fileName = "LanraRioBT.hex";
 			using (var stream = assetManager.Open (fileName))
-			using (var streamReader = new MemoryStream ())
+			using (var memoryStream = new MemoryStream ())
 			{
-				stream.CopyTo (streamReader);
-				return streamReader.ToArray ();
+				stream.CopyTo (memoryStream);
+				return memoryStream.ToArray ();
 			}
 		}
 		

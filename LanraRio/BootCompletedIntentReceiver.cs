@@ -21,8 +21,7 @@ namespace LanraRio
 
                     if (configuration.ChatNotificationsTurnedOn)
                     {
-                        Intent receiverIntent = new Intent(context, typeof(PushHandlerService));
-                        context.StartService(receiverIntent);
+                        context.StartService(new Intent(context, typeof(PushHandlerService)));
                     }
                 }
             }

@@ -50,7 +50,7 @@ namespace LanraRio
 				return;
 			}
 			
-			float x = (float) Width / (float) dataSpectrumMaxLength;
+			float x = (float) Width / dataSpectrumMaxLength;
 			// When minValue equals maxValue, as after Reset, this divides by zero and the bar
 			// heights become infinite or NaN.
 			float y = Height / (maxValue - minValue);
@@ -112,8 +112,8 @@ namespace LanraRio
 			
 			DisplayMetrics displayMetrics = new DisplayMetrics ();            			
 
-			var windowService = Context.GetSystemService (Context.WindowService).JavaCast<IWindowManager>(); 			
-	        windowService.DefaultDisplay.GetMetrics (displayMetrics);			
+			var windowManager = Context.GetSystemService (Context.WindowService).JavaCast<IWindowManager>(); 			
+	        windowManager.DefaultDisplay.GetMetrics (displayMetrics);			
 			
 			// The measure spec results are overridden: height is 20% of the screen height in
 			// portrait and 10% in landscape, and width is always the full screen width.

@@ -119,7 +119,7 @@ namespace LanraRio
 			gauge 						= BitmapFactory.DecodeResource(Context.Resources, gaugeBitmapResourceId);
 			hand 						= BitmapFactory.DecodeResource(Context.Resources, Resource.Drawable.hand);
 			var displayMetrics = new DisplayMetrics();
-			var windowManager = Context.GetSystemService("window").JavaCast<IWindowManager>();
+			var windowManager = Context.GetSystemService(Context.WindowService).JavaCast<IWindowManager>();
 			windowManager.DefaultDisplay.GetMetrics(displayMetrics);
 			pixelXYAspectRatio 			= displayMetrics.Xdpi / displayMetrics.Ydpi;			
 			translateHand 				= new XY<int>();
@@ -171,7 +171,7 @@ namespace LanraRio
 			int width 		= ChooseDimension(widthMode, widthSize);
 			int height 		= ChooseDimension(heightMode, heightSize);
 			var displayMetrics = new DisplayMetrics();
-			var windowManager = Context.GetSystemService("window").JavaCast<IWindowManager>();
+			var windowManager = Context.GetSystemService(Context.WindowService).JavaCast<IWindowManager>();
 			windowManager.DefaultDisplay.GetMetrics(displayMetrics);
 			if(displayMetrics.HeightPixels >= 800)
 			{
@@ -198,7 +198,7 @@ namespace LanraRio
 		
 		private int ChooseDimension (MeasureSpecMode mode, int size)
 		{
-			if ((int)mode == int.MinValue || mode == MeasureSpecMode.Exactly)
+			if (mode == MeasureSpecMode.AtMost || mode == MeasureSpecMode.Exactly)
 			{
 				return size;
 			}
@@ -216,7 +216,7 @@ namespace LanraRio
 			var scaleWithoutCorrectionForPixelAspect = new XY<float>();
 			if(smallerSize < gauge.Width)
 			{
-				scaleWithoutCorrectionForPixelAspect.X = (float)smallerSize / (float)gauge.Width;
+				scaleWithoutCorrectionForPixelAspect.X = (float)smallerSize / gauge.Width;
 			}
 			else
 			{
@@ -224,7 +224,7 @@ namespace LanraRio
 			}
 			if(smallerSize < gauge.Height)
 			{
-				scaleWithoutCorrectionForPixelAspect.Y = (float)smallerSize / (float)gauge.Height;
+				scaleWithoutCorrectionForPixelAspect.Y = (float)smallerSize / gauge.Height;
 			}
 			else
 			{
@@ -240,8 +240,8 @@ namespace LanraRio
 				scale.X = pixelXYAspectRatio * scaleWithoutCorrectionForPixelAspect.X;
 				scale.Y = scaleWithoutCorrectionForPixelAspect.Y;
 			}
-			translateGauge.X 		= (int)((float)(Width - gauge.Width * scale.X) / 2f);
-			translateGauge.Y 		= (int)((float)(Height - gauge.Height * scale.Y) / 2f);
+			translateGauge.X 		= (int)((Width - gauge.Width * scale.X) / 2f);
+			translateGauge.Y 		= (int)((Height - gauge.Height * scale.Y) / 2f);
 		}
 
 		protected override void OnDraw (Canvas canvas)

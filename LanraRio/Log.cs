@@ -65,24 +65,24 @@ namespace LanraRio
 		public void DeserializeLogHeader (string serializedLogHeader)
 		{
 			// Needs at least ten lines, or indexing throws; Parse calls throw on malformed fields.
-			string[] logHeaders = serializedLogHeader.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+			string[] headerLines = serializedLogHeader.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
 			
-			Vin = logHeaders[0];
-			EngineNumber = logHeaders[1];
-			SerialNumber = logHeaders[2];
-			Ticks = Int64.Parse(logHeaders[3]);
-			ValuePacketsCount = Int32.Parse(logHeaders[4]);
-			SpeedType = (CyraNor.LogSpeedType)Enum.Parse(typeof(CyraNor.LogSpeedType), logHeaders[5]);
-			EcuType = (CyraNor.LogEcuType)Enum.Parse(typeof(CyraNor.LogEcuType), logHeaders[6]);
-			Type = (CyraNor.LogType)Enum.Parse(typeof(CyraNor.LogType), logHeaders[7]);
-			DataVersionType = (CyraNor.LogDataVersionType)Enum.Parse(typeof(CyraNor.LogDataVersionType), logHeaders[8]);
-			UploadedToServer = Boolean.Parse(logHeaders[9]);
+			Vin = headerLines[0];
+			EngineNumber = headerLines[1];
+			SerialNumber = headerLines[2];
+			Ticks = Int64.Parse(headerLines[3]);
+			ValuePacketsCount = Int32.Parse(headerLines[4]);
+			SpeedType = (CyraNor.LogSpeedType)Enum.Parse(typeof(CyraNor.LogSpeedType), headerLines[5]);
+			EcuType = (CyraNor.LogEcuType)Enum.Parse(typeof(CyraNor.LogEcuType), headerLines[6]);
+			Type = (CyraNor.LogType)Enum.Parse(typeof(CyraNor.LogType), headerLines[7]);
+			DataVersionType = (CyraNor.LogDataVersionType)Enum.Parse(typeof(CyraNor.LogDataVersionType), headerLines[8]);
+			UploadedToServer = Boolean.Parse(headerLines[9]);
 			Notes = "";
 			// Lines from index 10 on are joined back into Notes, restoring its line breaks.
-			for (int i = 10; i < logHeaders.Length; i++)
+			for (int i = 10; i < headerLines.Length; i++)
 			{
-				Notes += logHeaders[i];
-				if (i < logHeaders.Length - 1)
+				Notes += headerLines[i];
+				if (i < headerLines.Length - 1)
 				{
 					Notes += Environment.NewLine;
 				}

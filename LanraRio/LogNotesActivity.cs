@@ -47,8 +47,7 @@ namespace LanraRio {
             Button cancelButton = (Button)FindViewById(Resource.Id.log_note_cancel_button);
             saveButton.Click += HandleSaveClick;
             cancelButton.Click += HandleCancelClick;
-            Bundle bundleReceived = Intent.Extras;
-            var logsCollectionIndex = bundleReceived.GetInt(LogsCollection.IndexKey);
+            var logsCollectionIndex = Intent.Extras.GetInt(LogsCollection.IndexKey);
             // The controller subscribes to Created and Save in its constructor, so it must be
             // created before FireCreated runs or the notes would never be loaded into the text
             // box.

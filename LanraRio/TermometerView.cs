@@ -97,7 +97,7 @@ namespace LanraRio
 		private void InitializePixelAspectRatio()
 		{
 			var metrics 			= new DisplayMetrics();
-			var windowManager 		= Context.GetSystemService("window").JavaCast<IWindowManager>();
+			var windowManager 		= Context.GetSystemService(Context.WindowService).JavaCast<IWindowManager>();
 			windowManager.DefaultDisplay.GetMetrics(metrics);
 			// The ratio of horizontal to vertical dpi corrects non-square pixels in OnSizeChanged.
 			pixelXYAspectRatio 		= metrics.Xdpi / metrics.Ydpi;
@@ -132,7 +132,7 @@ namespace LanraRio
 			int width 		= ChooseDimension(widthMode, widthSize);
 			int height 		= ChooseDimension(heightMode, heightSize);
 			var displayMetrics = new DisplayMetrics();
-			var windowManager = Context.GetSystemService("window").JavaCast<IWindowManager>();
+			var windowManager = Context.GetSystemService(Context.WindowService).JavaCast<IWindowManager>();
 			windowManager.DefaultDisplay.GetMetrics(displayMetrics);
 			if(displayMetrics.HeightPixels >= 800)
 			{
@@ -161,7 +161,7 @@ namespace LanraRio
 		
 		private int ChooseDimension (MeasureSpecMode mode, int size)
 		{
-			if ((int)mode == int.MinValue || mode == MeasureSpecMode.Exactly)
+			if (mode == MeasureSpecMode.AtMost || mode == MeasureSpecMode.Exactly)
 			{
 				return size;
 			}
@@ -178,7 +178,7 @@ namespace LanraRio
 			// The background is only shrunk, never enlarged, so each scale factor is capped at 1.
 			if(Width < termometerBackground.Width)
 			{
-				scaleWithoutCorrectionForPixelAspect.X = (float)Width / (float)termometerBackground.Width;
+				scaleWithoutCorrectionForPixelAspect.X = (float)Width / termometerBackground.Width;
 			}
 			else
 			{
@@ -186,7 +186,7 @@ namespace LanraRio
 			}
 			if(Height < termometerBackground.Height)
 			{
-				scaleWithoutCorrectionForPixelAspect.Y = (float)Height / (float)termometerBackground.Height;
+				scaleWithoutCorrectionForPixelAspect.Y = (float)Height / termometerBackground.Height;
 			}
 			else
 			{
@@ -205,8 +205,8 @@ namespace LanraRio
 			}
 			// This centres the scaled background. For example, Width 480, a 400 px bitmap and
 			// scale 1 give (480 - 400) / 2 = 40.
-			backgroundTranslation.X 	= (int)((float)(Width  - termometerBackground.Width  * scale.X) / 2);
-			backgroundTranslation.Y 	= (int)((float)(Height - termometerBackground.Height * scale.Y) / 2);
+			backgroundTranslation.X 	= (int)((Width  - termometerBackground.Width  * scale.X) / 2);
+			backgroundTranslation.Y 	= (int)((Height - termometerBackground.Height * scale.Y) / 2);
 			indicatorTranslation.X 		= indicatorRelativeStart.X;
 			indicatorTranslation.Y 		= indicatorRelativeStart.Y;
 		}

@@ -206,9 +206,9 @@ namespace LanraRio
         public static List<CyraNor.Message> Convert(List<LanraRioServerService.Message> messagesList)
         {
             List<CyraNor.Message> convertedMessagesList = new List<CyraNor.Message>();
-            messagesList.ForEach(device =>
+            messagesList.ForEach(message =>
             {
-                convertedMessagesList.Add(Convert(device));
+                convertedMessagesList.Add(Convert(message));
             });
             return convertedMessagesList;
         }
@@ -216,9 +216,9 @@ namespace LanraRio
         public static List<LanraRioServerService.Message> Convert(List<CyraNor.Message> messagesList)
         {
             List<LanraRioServerService.Message> convertedMessagesList = new List<LanraRioServerService.Message>();
-            messagesList.ForEach(device =>
+            messagesList.ForEach(message =>
             {
-                convertedMessagesList.Add(Convert(device));
+                convertedMessagesList.Add(Convert(message));
             });
             return convertedMessagesList;
         }
